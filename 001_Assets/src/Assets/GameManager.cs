@@ -28,6 +28,7 @@ public class GameManager : MonoBehaviour
 		static float wonPoints;
 		public static bool wonMatch = true;
 		public static bool showedSplash = false;
+		public enum courts { RedGravel = 3 };
 
 		public static void AddScore (int pointType, float param)
 		{

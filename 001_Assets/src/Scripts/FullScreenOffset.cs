@@ -11,6 +11,7 @@ public class FullScreenOffset : MonoBehaviour {
 	private bool startOnce;
 	// Use this for initialization
 	void Start () {
+		menuResolution = new Vector2(640, 480);
 		FullScreenHandler fsHandler = GameObject.Find("FullScreenHandler").GetComponent(typeof(FullScreenHandler)) as FullScreenHandler;
 		fsHandler.OnFullScreen += SwitchScreen;
 		fsHandler.OnDefaultScreen += SwitchScreen;

@@ -131,16 +131,16 @@ public partial class GUICharacterSelection : MonoBehaviour {
 			player2ButtonStyle.normal.background = player2ButtonStyle.hover.background;
 		}
 		if(selectedPlayer == 1){
-			MenuSoundManager.PlaySound("Steffi");
+			MenuSoundManager.PlaySound("Velnefen");
 		}
 		if(selectedPlayer == 2){
-			MenuSoundManager.PlaySound("Gabriela");
+			MenuSoundManager.PlaySound("Eltator");
 		}
 		if(selectedPlayer == 3){
-			MenuSoundManager.PlaySound("James");
+			MenuSoundManager.PlaySound("Solbetec");
 		}
 		if(selectedPlayer == 4){
-			MenuSoundManager.PlaySound("Andy");
+			MenuSoundManager.PlaySound("Bramedor");
 		}
 		Invoke("SendSelection", 1.0f);
 		currentState = States.PlayerSelected;

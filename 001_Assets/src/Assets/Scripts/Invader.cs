@@ -34,6 +34,8 @@ public class Invader : MonoBehaviour
     public GameObject scoreText;
     private TextMesh scoreTextValue;
     public ParticleEmitter smokeEmitter;
+    public int itemNumber;
+    private System.Collections.ArrayList invaders;
     public AudioSource SNDDie;
     public AudioSource SNDInit;
     public ParticleEmitter sparksEmitter;
@@ -182,6 +184,22 @@ public class Invader : MonoBehaviour
         ChangeStateTo(states.Moving);
     }
 
+    public void SetMoveSpeed(float newMoveSpeed)
+    {
+        sideMoveSpeed = newMoveSpeed;
+    }
+
+    public void SetAnimSpeed(float newAnimationSpeed)
+    {
+        animationSpeed = newAnimationSpeed;
+    }
+
+    public void SetInvadersArray(System.Collections.ArrayList invadersArray)
+    {
+        invaders = invadersArray;
+        invaders.Add(this);
+    }
+
     public void MoveForward()
     {
         nextState = states.MovingForward;
@@ -221,6 +239,7 @@ public class Invader : MonoBehaviour
         scoreText.active = false;
         sparksEmitter.emit = false;
         smokeEmitter.emit = false;
+        Init();
     }
 
     private void Update()

@@ -142,6 +142,9 @@ public class MenuEventHandler : MonoBehaviour
 	
 	private void EnterMatch()
 	{
+		GameManager.selectedPlayer = selectedPlayer;
+		GameManager.opponentPlayer = opponentPlayer;
+		GameManager.playerName = playerName;
 		if(currentCourt>2)
 		{
 			CongratulationsTournament.SetActiveRecursively(true);

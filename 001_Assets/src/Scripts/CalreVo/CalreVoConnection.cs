@@ -9,7 +9,7 @@ using CalreVo;
 public class CalreVoConnection : MonoBehaviour
 {
     private bool isReady;
-    private DateTime lastKeepAliveCall;
+    private float lastKeepAliveCall;
 
     private static string DebugTxt = "";
 
@@ -47,7 +47,17 @@ public class CalreVoConnection : MonoBehaviour
 
         isReady = true;
 
-        lastKeepAliveCall = DateTime.Now;
+        lastKeepAliveCall = Time.realtimeSinceStartup;
+    }
+
+    //------------------------------------------------------------------------
+    void Update()
+    {
+        if (isReady && Time.realtimeSinceStartup - lastKeepAliveCall >= KeepAliveTime)
+        {
+            lastKeepAliveCall = Time.realtimeSinceStartup;
+            Game.KeepAlive();
+        }
     }
 
 

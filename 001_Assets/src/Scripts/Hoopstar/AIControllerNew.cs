@@ -274,12 +274,12 @@ public class AIControllerNew : MonoBehaviour
 		else
 			AIPlayer.SetEffectActive(false);
 		
-		if (AIPlayer.currentState == Player.states.Idle)
+		if (AIPlayer.currentState == (int)Player.states.Playing)
 		{
 			serveReleased = false;
 			
 			// If can serve next serve type depends if its first or second serve
-			if (Umpire.gameState == Umpire.gameStates.FIRSTSERVE || Umpire.gameState == Umpire.gameStates.SECONDSERVE)
+			if (Umpire.gameState == (int)Umpire.states.P1Serve1 || Umpire.gameState == (int)Umpire.states.P1Serve2)
 			{
 				if (currentState != states.PositioningToReceive)
 					ChangeStateTo(states.ReceivingServe);
@@ -297,7 +297,7 @@ public class AIControllerNew : MonoBehaviour
 			}
 			
 		}
-		if (AIPlayer.currentState == Player.states.CanServe)
+		if (AIPlayer.currentState == (int)Player.states.Serving)
 		{
 			if (serveReleased)
 			{	// If the serve was made already change to positioning after hit so can get up to the net right away
@@ -308,7 +308,7 @@ public class AIControllerNew : MonoBehaviour
 				ChangeStateTo(states.Serving);
 			}
 		}
-		if (AIPlayer.currentState == Player.states.Preparing)
+		if (AIPlayer.currentState == (int)Player.states.Waiting)
 		{
 			serveReleased = false;
 			currentState = states.Waiting;
@@ -399,7 +399,7 @@ public class AIControllerNew : MonoBehaviour
 		
 		float shotQuality = serveQualityAvg + Random.Range(serveQualityVariance*-1, serveQualityVariance);
 		// Make the human earn points on serve
-		if (Umpire.gameState == Umpire.gameStates.FAULT)
+		if (Umpire.gameState == (int)Umpire.states.P2Serve2)
 			shotQuality *= 0.8f;
 		
 		float maxHMultiplier = ShotScript.maxXOffset * shotQuality;
@@ -527,6 +527,33 @@ public class AIControllerNew : MonoBehaviour
 		}
 		
 		AIPlayer.maxMoveSpeed = moveSpeed;
+	}
+	
+	// ------------------------------------------------------
+	private void Start()
+	{
+		ball = GameObject.Find("Ball").GetComponent(typeof(BallScript)) as BallScript;
+		managerScript = GameObject.Find("Manager").GetComponent(typeof(Manager)) as Manager;
+		humanPlayer = GameObject.Find("Player1").transform;
+		
+		Vector3 netPosition = GameObject.Find("NetPosition").transform.position;
+		leftSidelinePositionX = GameObject.Find("SideLineLeft").transform.position.x;
+		rightSidelinePositionX = GameObject.Find("SideLineRight").transform.position.x;
+		centerPositionX = netPosition.x;
+		groundPositionY = netPosition.y;
+		netPositionZ = netPosition.z;
+		
+		// AI plays the far side, the human the near one
+		baselinePositionZ = netPositionZ + 12f;
+		halfCourtPositionZ = netPositionZ + 6f;
+		opponentBaselinePositionZ = netPositionZ - 12f;
+		opponentHalfCourtPositionZ = netPositionZ - 6f;
+		
+		baselineReturnPos = new Vector3(centerPositionX, groundPositionY, baselinePositionZ);
+		middleReturnPos = new Vector3(centerPositionX, groundPositionY, halfCourtPositionZ);
+		netReturnPos = new Vector3(centerPositionX, groundPositionY, netPositionZ + 3f);
+		
+		RefreshAI();
 	}
 	
 	// ------------------------------------------------------

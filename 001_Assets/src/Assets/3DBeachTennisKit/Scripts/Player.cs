@@ -1,5 +1,8 @@
 using UnityEngine;
 
+public delegate void BallShootEventHandler(Vector3 hitForce, float curvature);
+public delegate void PrepareShotEventHandler(Vector3 target, bool isLobShot);
+public delegate void PrepareServeEventHandler();
 
 public class Player : MonoBehaviour {
 		
@@ -240,6 +243,8 @@ public class Player : MonoBehaviour {
 			if (currentShotType != (int)shotTypes.None) {
 				lastHitTime = Time.time;
 				ball.Shoot(hitForce, shootEffect);
+				if (shootEffect.z != 0) onBallSuperShoot(hitForce, shootEffect.x);
+				else onBallShoot(hitForce, shootEffect.x);
 				
 				if (shootEffect.z == -1) {
 					GameManager.AddScore(4, 0);

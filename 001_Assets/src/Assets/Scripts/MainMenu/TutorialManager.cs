@@ -79,7 +79,7 @@ public class TutorialManager : MonoBehaviour
 
         lastInstructionsTime = 0;
 
-        player.ChangeState(Player.STATES.NORMAL);
+        player.ChangeState((int)Player.states.Playing);
 
         instructionsIndex = 0;
         Invoke("ShowInstructions", .2f);
@@ -139,7 +139,7 @@ public class TutorialManager : MonoBehaviour
         Vector3 sTargetPos = serveTarget.transform.position;
         sTargetPos.x = serveSide == "right" ? -1.22f : 2.88f;
         serveTarget.transform.position = sTargetPos;
-        player.ChangeState(Player.STATES.SERVE, serveSide);
+        player.ChangeState((int)Player.states.Serving, serveSide);
     }
 
     void DebugUpdate() {
@@ -261,8 +261,8 @@ public class TutorialManager : MonoBehaviour
 			nextInstructions = true;
 		}
 		
-		if (instructionsIndex == 7 && player.currentState == Player.STATES.SERVE && player.serveReleased) {
-			player.ChangeState(Player.STATES.NORMAL);
+		if (instructionsIndex == 7 && player.currentState == (int)Player.states.Serving && player.serveReleased) {
+			player.ChangeState((int)Player.states.Playing);
 			
 			if (serves >= 3) {
 				                    nextBallShootingTime = Time.time + ballShootingInterval;

@@ -53,6 +53,8 @@ public class Umpire : MonoBehaviour {
 	private static World world;
 	
 	public enum states { None, P1Serve1, P1Serve2, P2Serve1, P2Serve2, Playing, Waiting, Transition, WinPoint};
+	private enum players { None, Player1, Player2 };
+	private enum scoreIncrements { TenPoints = 10, FifteenPoints = 15 };
 	
 	private static bool BounceWithinLimits(UnityEngine.Vector3 ballPosition) {
 		return ballPosition.x < maxXLimit && ballPosition.x > minXLimit && ballPosition.z < maxZLimit && ballPosition.z > minZLimit;

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public partial class GUIScoreContinueScreen : MonoBehaviour {
+
+	private void BuildMenu () {
+		GUI.BeginGroup(menuRect);
+		GUI.DrawTexture(new Rect(0, 0, FullScreenHandler.currentResolution.width, FullScreenHandler.currentResolution.height), backgroundImage);
+		GUI.Label(labelRect, labelText, labelStyle);
+		if(GUI.Button(buttonRect, "Continue", continueButtonStyle)){
+			menuManager.SendMessage(triggeredEvent);
+		}
+		if(showSubmit){
+			Rect submitRect = new Rect(buttonRect.x, buttonRect.y - buttonRect.height * 1.5f, buttonRect.width, buttonRect.height);
+			if(GUI.Button(submitRect, "Submit", submitButtonStyle)){
+				CalreVoConnection portal = GameObject.Find("CalreVoBackEnd").GetComponent(typeof(CalreVoConnection)) as CalreVoConnection;
+				portal.SetScore(GameManager.tournamentTotal);
+				portal.SubmitScore();
+			}
+		}
+		GUI.EndGroup();
+	}
+
+	private void Init () {
+		Vector2 resScale = new Vector2(FullScreenHandler.currentResolution.width / menuResolution.x, FullScreenHandler.currentResolution.height / menuResolution.y);
+		menuRect = new Rect(menuRect.x, 0, FullScreenHandler.currentResolution.width, FullScreenHandler.currentResolution.height);
+		menuOriginalXPosition = 0;
+		normalWipeSpeed = 1000;
+		startWipeInSpeed = 5000;
+		buttonRect = new Rect(continueButtonPosition.x * resScale.x, continueButtonPosition.y * resScale.y, continueButtonStyle.normal.background.width * resScale.x, continueButtonStyle.normal.background.height * resScale.y);
+	}
+}
