@@ -91,7 +91,8 @@ namespace UnityEngine {
 				object result = m.Invoke(c, args);
 				if (result is IEnumerator e) ((MonoBehaviour)c).StartCoroutine(e);
 			}
-			catch (TargetInvocationException ex) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw(); }
+			// as in Unity, a script's exception is logged and the frame goes on
+			catch (TargetInvocationException ex) { Debug.LogError(ex.InnerException); }
 			return true;
 		}
 

@@ -49,7 +49,7 @@ namespace UnityEngine {
 
 		// true once, in the frame the left button comes up over it
 		public static bool Button(Rect r, string text, GUIStyle style) {
-			Record("button", r, text);
+			Record("button", r, string.IsNullOrEmpty(text) ? style?.normal.background?.name : text);
 			if (clickUsed || !Engine.MouseUp[0] || !Abs(r).Contains(Pointer)) return false;
 			clickUsed = true;
 			return true;

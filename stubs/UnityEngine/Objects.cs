@@ -207,6 +207,9 @@ namespace UnityEngine {
 			set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
 		}
 
+		public int childCount => children.Count;
+		public Transform Find(string name) => children.FirstOrDefault(c => c.name == name);
+
 		public void LookAt(Vector3 target) {
 			Vector3 dir = target - position;
 			if (dir.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(dir);

@@ -101,7 +101,6 @@ public class BallScript : MonoBehaviour {
 				wasSupershot = false;
 				Umpire.HandleSuperShotBounce();
 			}
-			UpdateTarget();
 		}
 		if (inMatch) {
 			Umpire.HandleBallBounce(collision);

@@ -1,0 +1,16 @@
+using System;
+using BeachTennis.Host;
+
+// dotnet run --project host -- [LEVEL] [--src PAGE-URL] [--scores SERVER-URL]; then one command a line on standard input
+string level = "Loading", src = null, scores = null;
+for (int i = 0; i < args.Length; i++) {
+	if (args[i] == "--src") src = args[++i];
+	else if (args[i] == "--scores") scores = args[++i];
+	else level = args[i];
+}
+Game.Start(level, src, scores);
+string line;
+while ((line = Console.ReadLine()) != null) {
+	try { Game.Run(line); }
+	catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+}
