@@ -336,6 +336,7 @@ namespace BeachTennis.Host {
 			character.ballObject = GameObject.Find("Ball");
 			character.headObject = umpire.transform.Find("Head").gameObject;
 			Add<UmpireCharacterTransition>(umpire).player = umpire;
+			umpire.GetComponent<Player>().serveZPos = 25.2f;
 
 			GameObject relay = Obj("RPCManager");
 			Add<NetworkView>(relay);
