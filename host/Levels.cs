@@ -273,7 +273,7 @@ namespace BeachTennis.Host {
 			hud.playerName = Text(name + "Name", hudObject, "", (x + 10) / 640, 0.8f);
 			hud.ballServing = Image(name + "Serving", hudObject, x + 70, 440, 16, 16);
 			hud.maxBar = Image(name + "MaxBar", hudObject, x, 60, 86, 10);
-			hud.games = new[] { Image(name + "Game1", hudObject, x, 380, 16, 16), Image(name + "Game2", hudObject, x + 20, 380, 16, 16), Image(name + "Game3", hudObject, x + 40, 380, 16, 16) };
+			hud.games = new[] { Image(name + "Game1", hudObject, x, 380, 16, 16, false), Image(name + "Game2", hudObject, x + 20, 380, 16, 16, false), Image(name + "Game3", hudObject, x + 40, 380, 16, 16, false) };
 		}
 
 		// a player: the Player script with its animation states, the ball in the hand, the power shot effect, and the trigger of its racket
@@ -360,11 +360,13 @@ namespace BeachTennis.Host {
 				"Now serve: click, then draw to the target (3 serves).", "Good shots fill your power bar: fill it.",
 				"With a full bar, draw fast for a power shot.", "Well done! P to pause, then Q for the main menu." };
 			tutorial.instructions = texts.Select((t, i) => Text("Instructions" + i, null, t).gameObject).ToArray();
+			foreach (GameObject instruction in tutorial.instructions) instruction.active = false;
 			tutorial.serveTarget = Obj("ServeTarget", 2.88f, -2.55f, 16);
 			tutorial.ballThrowTransform = Obj("BallThrow", 0.85f, 0, 24).transform;
 			tutorial.ballThrowerBone = Obj("BallThrower", 0.85f, 0, 24).transform;
 			tutorial.ballThrowerBone.rotation = Quaternion.Euler(0, 270, 0);
 			tutorial.downloadComplete = Text("DownloadComplete", null, "The main game is ready!").gameObject;
+			tutorial.downloadComplete.active = false;
 			tutorial.downloadProgress = Text("DownloadProgress", null, "");
 		}
 
