@@ -398,6 +398,7 @@ namespace BeachTennis.Host {
 			minigame.ballThrowerBone.rotation = Quaternion.Euler(0, 270, 0);
 			minigame.bigTargetColor = new Color(0, 1, 0); minigame.mediumTargetColor = new Color(1, 1, 0); minigame.smallTargetColor = Color.red;
 			minigame.instructionsScreen = Text("Instructions", null, "Hit the targets!").gameObject;
+			minigame.instructionsScreen.active = false;
 			minigame.pointsCounter = Text("PointsCounter", null, "0", 0.9f, 0.95f);
 			minigame.timeCounter = Text("TimeCounter", null, "45", 0.5f, 0.95f);
 			GameObject target = Obj("TargetPrefab");

@@ -246,7 +246,7 @@ public class Minigame2Manager : MonoBehaviour {
 		}
 		invaders = newInvaderList;
 		
-		if(invaders.Count <= 0 && Time.timeSinceLevelLoad > 10.0f){
+		if(invaders.Count <= 0 && Time.timeSinceLevelLoad > 10.0f && canShootBall){
 			MakeNewWave ();
 		}
 	}
