@@ -12,8 +12,9 @@ namespace BeachTennis.Tests {
 	public static class Session {
 		public static List<string> Output = new List<string>();
 
-		public static void Start(string level, string src = null, string scores = null, int seed = 7) {
+		public static void Start(string level, string src = null, string scores = null, int seed = 7, Action before = null) {
 			Engine.Reset();
+			before?.Invoke();
 			typeof(BackEndCreator).GetField("created", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 			UnityEngine.Random.seed = seed;
 			Output = new List<string>();

@@ -1,0 +1,60 @@
+using System.Net;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+using static BeachTennis.Tests.Session;
+
+namespace BeachTennis.Tests {
+	public class ClassicMenuTests {
+		[Fact]
+		public void TheButtonsNameThePlayerOnHoverAndTheTypedNameEntersTheMatch() {
+			Start("Menu");
+			Run("wait 0.2", "click 320 220", "wait 0.2");
+			Assert.Contains("buttonPlay", Sounds);
+			Run("move -230 20");
+			Assert.Contains("text SelectedPlayerName: Steffi", Shown);
+			Run("click 90 200");
+			Assert.Contains("steffi", Sounds);
+			Run("move 150 0");
+			Assert.DoesNotContain("SelectedPlayerName: Gabriela", Shown);
+			Run("type bob1\\n", "wait 0.1");
+			Assert.Contains("text VersusPlayerOneName: Bob1", Shown);
+			Assert.Contains("text VersusPlayerTwoName: Gabriela", Shown);
+			Run("wait 1", "click 300 200", "wait 0.1");
+			Assert.Equal("Level1", Engine.LoadedLevel);
+			Assert.Equal(1, GameManager.selectedPlayer);
+			Assert.Equal(2, GameManager.opponentPlayer);
+			Assert.Equal("Bob1", GameManager.playerName);
+			Run("wait 0.1");
+			Assert.Contains("text PlayerOneHUDName: Bob1", Shown);
+		}
+
+		[Fact]
+		public void ALostMatchsTotalIsPostedEncryptedAndListedInTheTopTen() {
+			var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			probe.Start(); int port = ((IPEndPoint)probe.LocalEndpoint).Port; probe.Stop();
+			using var server = new ScoreServer.ScoreServer(port);
+			server.Scores.Add(("Ann", 9000));
+			server.Scores.Add(("Cid", 100));
+			Start("Menu", scores: server.Url, before: () => {
+				MenuEventHandler old = new GameObject("OldEventHandler").AddComponent<MenuEventHandler>();
+				old.enabled = false;
+				old.playerName = "Bob";
+				old.scoreTotals = new[] { 1000, 2000, 500, 1500, 0 };
+				old.matchTotal = 5000;
+				old.tournamentTotal = 3000;
+			});
+			Run("wait 0.1");
+			Assert.Contains("text ScoreTotal: 5000", Shown);
+			Run("click 320 430");
+			Assert.Contains("text LoseMatchScore: 8000", Shown);
+			Run("click 320 430");
+			for (int i = 0; i < 100 && server.Scores.Count < 3; i++) Thread.Sleep(20);
+			Assert.Contains(("Bob", 8000), server.Scores);
+			Assert.True(Until(() => { Thread.Sleep(2); return Shown.Contains("text score_player3: 100"); }, 5));
+			Assert.Contains("text name_player1: Ann", Shown);
+			Assert.Contains("text name_player2: Bob", Shown);
+			Assert.Contains("text score_player2: 8000", Shown);
+		}
+	}
+}
