@@ -49,7 +49,6 @@ namespace BeachTennis.Host {
 					string text = line.Trim().Substring(4).Trim().Replace("\\n", "\n");
 					foreach (char c in text) { Engine.Typed = c.ToString(); Engine.Frame(); }
 					break;
-				case "pos": foreach (var n in words.Skip(1)) { var g = GameObject.Find(n); Console.WriteLine(n + " " + (g == null ? "none" : g.transform.position + " v=" + g.rigidbody?.velocity + " t=" + Time.time + " st=" + Umpire.gameState + " p1=" + GameObject.Find("Player1")?.GetComponent<Player>()?.currentState + " p2=" + GameObject.Find("Player2")?.GetComponent<Player>()?.currentState)); } break;
 				case "screen": Console.WriteLine(ScreenText()); break;
 				default: Console.WriteLine("unknown command: " + words[0]); break;
 			}

@@ -271,6 +271,11 @@ namespace BeachTennis.Host {
 			hud.players = Texs("HudFace", 5, 64, 64);
 			hud.playerSelected = Image(name + "Face", hudObject, x, 400, 64, 64);
 			hud.playerName = Text(name + "Name", hudObject, "", (x + 10) / 640, 0.8f);
+			hud.playerName.pixelOffset = new Vector2(0, -20);
+			FullScreenOffset faceOffset = Add<FullScreenOffset>(hud.playerSelected.gameObject);
+			faceOffset.resizeTexture = true;
+			faceOffset.texture = hud.playerSelected;
+			Add<FullScreenOffset>(hud.playerName.gameObject).text = hud.playerName;
 			hud.ballServing = Image(name + "Serving", hudObject, x + 70, 440, 16, 16);
 			hud.maxBar = Image(name + "MaxBar", hudObject, x, 60, 86, 10);
 			hud.games = new[] { Image(name + "Game1", hudObject, x, 380, 16, 16, false), Image(name + "Game2", hudObject, x + 20, 380, 16, 16, false), Image(name + "Game3", hudObject, x + 40, 380, 16, 16, false) };

@@ -165,6 +165,18 @@ namespace BeachTennis.Tests {
 		}
 
 		[Fact]
+		public void TheFullScreenButtonOfThePauseScalesTheHud() {
+			StartMatch();
+			Run("key p", "click 48 464");
+			Assert.Equal(1024, UnityEngine.Screen.width);
+			Assert.Equal(new Rect(0, 640, 102.4f, 102.4f).ToString(), Find<GUITexture>("PlayerOneHUDFace").pixelInset.ToString());
+			Assert.Equal(new Vector2(0, -32), Find<GUIText>("PlayerOneHUDName").pixelOffset);
+			Run("click 76 741");
+			Assert.Equal(640, UnityEngine.Screen.width);
+			Assert.Equal(new Rect(0, 400, 64, 64).ToString(), Find<GUITexture>("PlayerOneHUDFace").pixelInset.ToString());
+		}
+
+		[Fact]
 		public void AFlawlessWinOnCourt3BringsTheUmpireDownForTheBonusMatch() {
 			StartMatch(court: 3);
 			Find<World>("WorldController").WinMatch(true, true);

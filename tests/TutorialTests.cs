@@ -36,5 +36,26 @@ namespace BeachTennis.Tests {
 			Assert.Equal("MainMenu", Engine.LoadedLevel);
 			Assert.Empty(Errors);
 		}
+
+		[Fact]
+		public void AfterTheCurvesThePlayerServesThreeTimesAtTheTarget() {
+			GameManager.selectedPlayer = 1;
+			Start("Tutorial");
+			Run("wait 0.5", "click 320 240");
+			var tutorial = Find<TutorialManager>("TutorialManager");
+			var player = Find<Player>("Player1");
+			var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			typeof(TutorialManager).GetField("instructionsIndex", flags).SetValue(tutorial, 6);
+			typeof(TutorialManager).GetField("curveShots", flags).SetValue(tutorial, 2);
+			Assert.True(Until(() => Shown.Contains("text Instructions7"), 3));
+			Run("click 320 240");
+			for (int serve = 1; serve <= 3; serve++) {
+				Assert.True(Until(() => player.currentState == (int)Player.states.Serving && !player.serveReleased, 5));
+				Assert.Contains("ServeTarget", string.Join(" ", Engine.objects.FindAll(o => o.active).ConvertAll(o => o.name)));
+				Run("click 320 240");
+				Assert.True(Until(() => player.currentState == (int)Player.states.Playing, 5));
+			}
+			Assert.True(Until(() => Shown.Contains("text Instructions8"), 4));
+		}
 	}
 }
