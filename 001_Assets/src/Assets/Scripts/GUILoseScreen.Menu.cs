@@ -18,9 +18,7 @@ public partial class GUILoseScreen : MonoBehaviour {
 		if(showSubmit){
 			Rect submitRect = new Rect(buttonRect.x, buttonRect.y - buttonRect.height * 1.5f, buttonRect.width, buttonRect.height);
 			if(GUI.Button(submitRect, "Submit", scoreButtonStyle)){
-				CalreVoConnection portal = GameObject.Find("CalreVoBackEnd").GetComponent(typeof(CalreVoConnection)) as CalreVoConnection;
-				portal.SetScore(GameManager.tournamentTotal);
-				portal.SubmitScore();
+				GUIScoreContinueScreen.SubmitTournamentTotal();
 			}
 		}
 		GUI.EndGroup();

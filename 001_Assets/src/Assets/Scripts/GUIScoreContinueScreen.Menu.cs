@@ -12,12 +12,17 @@ public partial class GUIScoreContinueScreen : MonoBehaviour {
 		if(showSubmit){
 			Rect submitRect = new Rect(buttonRect.x, buttonRect.y - buttonRect.height * 1.5f, buttonRect.width, buttonRect.height);
 			if(GUI.Button(submitRect, "Submit", submitButtonStyle)){
-				CalreVoConnection portal = GameObject.Find("CalreVoBackEnd").GetComponent(typeof(CalreVoConnection)) as CalreVoConnection;
-				portal.SetScore(GameManager.tournamentTotal);
-				portal.SubmitScore();
+				SubmitTournamentTotal();
 			}
 		}
 		GUI.EndGroup();
+	}
+
+	// hands the tournament total to the portal
+	public static void SubmitTournamentTotal () {
+		CalreVoConnection portal = GameObject.Find("CalreVoBackEnd").GetComponent(typeof(CalreVoConnection)) as CalreVoConnection;
+		portal.SetScore(GameManager.tournamentTotal);
+		portal.SubmitScore();
 	}
 
 	private void Init () {

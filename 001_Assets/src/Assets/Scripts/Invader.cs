@@ -35,7 +35,6 @@ public class Invader : MonoBehaviour
     private TextMesh scoreTextValue;
     public ParticleEmitter smokeEmitter;
     public int itemNumber;
-    private System.Collections.ArrayList invaders;
     public AudioSource SNDDie;
     public AudioSource SNDInit;
     public ParticleEmitter sparksEmitter;
@@ -194,9 +193,8 @@ public class Invader : MonoBehaviour
         animationSpeed = newAnimationSpeed;
     }
 
-    public void SetInvadersArray(System.Collections.ArrayList invadersArray)
+    public void SetInvadersArray(System.Collections.ArrayList invaders)
     {
-        invaders = invadersArray;
         invaders.Add(this);
     }
 
