@@ -234,11 +234,9 @@ namespace UnityEngine {
 			GUI.BeginFrame();
 			foreach (MonoBehaviour m in Live().OrderBy(m => m.guiDepth).ToArray()) {
 				GUI.depth = 0;
-				GUI.current = m;
 				Call(m, "OnGUI", null);
 				m.guiDepth = GUI.depth;
 			}
-			GUI.current = null;
 			foreach (Object o in destroyQueue.ToArray()) Kill(o);
 			destroyQueue.Clear();
 			Array.Clear(MouseDown, 0, 3); Array.Clear(MouseUp, 0, 3);

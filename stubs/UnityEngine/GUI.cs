@@ -24,7 +24,6 @@ namespace UnityEngine {
 	public static class GUI {
 		public static Color color = Color.white;
 		public static int depth;
-		internal static MonoBehaviour current;
 		internal static Vector2 offset;
 		static readonly Stack<Vector2> groups = new Stack<Vector2>();
 		static bool clickUsed;
