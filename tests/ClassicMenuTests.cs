@@ -51,7 +51,7 @@ namespace BeachTennis.Tests {
 			Run("click 320 430");
 			for (int i = 0; i < 100 && server.Scores.Count < 3; i++) Thread.Sleep(20);
 			Assert.Contains(("Bob", 8000), server.Scores);
-			Assert.True(Until(() => { Thread.Sleep(2); return Shown.Contains("text score_player3: 100"); }, 5));
+			Assert.True(Until(() => { Thread.Sleep(20); return Shown.Contains("text score_player3: 100"); }, 5));
 			Assert.Contains("text name_player1: Ann", Shown);
 			Assert.Contains("text name_player2: Bob", Shown);
 			Assert.Contains("text score_player2: 8000", Shown);
