@@ -8,18 +8,10 @@ public partial class GUICharacterSelection : MonoBehaviour {
 			GUI.DrawTexture(finalRect0, backgroundImage);
 			
 			// the styles stand for the players 2, 4, 1 and 3
-			if(GUI.Button(PlayerButtonRect(button1Position, player1ButtonStyle), GameManager.playerNames[1], player1ButtonStyle) && currentState == States.Normal){
-				SelectPlayer(2);
-			}
-			if(GUI.Button(PlayerButtonRect(button2Position, player2ButtonStyle), GameManager.playerNames[3], player2ButtonStyle) && currentState == States.Normal){
-				SelectPlayer(4);
-			}
-			if(GUI.Button(PlayerButtonRect(button3Position, player3ButtonStyle), GameManager.playerNames[0], player3ButtonStyle) && currentState == States.Normal){
-				SelectPlayer(1);
-			}
-			if(GUI.Button(PlayerButtonRect(button4Position, player4ButtonStyle), GameManager.playerNames[2], player4ButtonStyle) && currentState == States.Normal){
-				SelectPlayer(3);
-			}
+			PlayerButton(button1Position, player1ButtonStyle, 2);
+			PlayerButton(button2Position, player2ButtonStyle, 4);
+			PlayerButton(button3Position, player3ButtonStyle, 1);
+			PlayerButton(button4Position, player4ButtonStyle, 3);
 			
 			Vector2 relative = new Vector2(FullScreenHandler.currentResolution.width / menuResolution.x, FullScreenHandler.currentResolution.height / menuResolution.y);
 			Rect nameRect = new Rect(characterNamePosition.x * relative.x, characterNamePosition.y * relative.y, 200.0f * relative.x, 30.0f * relative.y);
@@ -32,6 +24,17 @@ public partial class GUICharacterSelection : MonoBehaviour {
 				menuManager.SendMessage("PlayerSelectBackPressed");
 			}
 		GUI.EndGroup();
+	}
+	
+	// a player's button: his name while the mouse is over it, his selection when it is clicked
+	private void PlayerButton (Vector2 position, GUIStyle style, int player) {
+		Rect buttonArea = PlayerButtonRect(position, style);
+		if(currentState == States.Normal && buttonArea.Contains(Event.current.mousePosition)){
+			characterName = GameManager.playerNames[player - 1];
+		}
+		if(GUI.Button(buttonArea, GameManager.playerNames[player - 1], style) && currentState == States.Normal){
+			SelectPlayer(player);
+		}
 	}
 	
 	private Rect PlayerButtonRect (Vector2 position, GUIStyle style) {
@@ -63,14 +66,6 @@ public partial class GUICharacterSelection : MonoBehaviour {
 		}
 		
 		characterName = "";
-		for(int i = 1; i <= 4; i++){
-			GUIStyle style = i == 1 ? player3ButtonStyle : i == 2 ? player1ButtonStyle : i == 3 ? player4ButtonStyle : player2ButtonStyle;
-			Vector2 position = i == 1 ? button3Position : i == 2 ? button1Position : i == 3 ? button4Position : button2Position;
-			Rect buttonArea = PlayerButtonRect(position, style);
-			if(buttonArea.Contains(Event.current.mousePosition)){
-				characterName = GameManager.playerNames[i - 1];
-			}
-		}
 	}
 	
 	private void Init () {
