@@ -134,7 +134,7 @@ namespace UnityEngine {
 				foreach (Collider other in all) {
 					if (other.gameObject == s.gameObject || ignored.Contains((s, other))) continue;
 					Rigidbody orb = other.attachedRigidbody;
-					if (orb != null && other is SphereCollider && orb.GetHashCode() < rb.GetHashCode() && !orb.isKinematic) continue;
+					if (now.Contains((other, s))) continue; // two moving spheres: the pair was met from the other side
 					if (!Contact(s, other, out Vector3 point, out Vector3 normal, out float depth)) continue;
 					var pair = (s, other);
 					now.Add(pair);
