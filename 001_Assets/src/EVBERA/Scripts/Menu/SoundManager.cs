@@ -36,17 +36,26 @@ public class SoundManager : MonoBehaviour {
 		PlaySound(whichSound, 1.0f);
 	}
 	
-	static public void PlaySound(string whichSound, float volume){
+	// the sound of that name, unless the sounds are off
+	static private AudioSource Audible(string whichSound){
 		AudioSource sound;
-		if(GameManager.globalSoundEnabled && soundsEnabled && sounds.TryGetValue(whichSound, out sound) && sound != null){
+		if(GameManager.globalSoundEnabled && soundsEnabled && sounds.TryGetValue(whichSound, out sound)){
+			return sound;
+		}
+		return null;
+	}
+	
+	static public void PlaySound(string whichSound, float volume){
+		AudioSource sound = Audible(whichSound);
+		if(sound != null){
 			sound.volume = volume;
 			sound.Play();
 		}
 	}
 	
 	static public void PlaySoundDelay(string whichSound, float delay){
-		AudioSource sound;
-		if(GameManager.globalSoundEnabled && soundsEnabled && sounds.TryGetValue(whichSound, out sound) && sound != null){
+		AudioSource sound = Audible(whichSound);
+		if(sound != null){
 			sound.volume = 1.0f;
 			sound.Play((ulong)(delay * 44100));
 		}
