@@ -526,7 +526,6 @@ namespace BeachTennis.Host {
 			versus.messagee = handlerObject;
 
 			handler.Instructions = Screen("Instructions");
-			Text("InstructionsText", handler.Instructions, "Multiplayer: both players need the game open on the same network.");
 			MenuButton("InstructionsBackButton", handler.Instructions, 20, 420, 80, 30);
 
 			handler.Score = Screen("Score");

@@ -43,9 +43,11 @@ namespace BeachTennis.Tests {
 			Assert.Equal("Andy", GameManager.playerName);
 			Run("type melones", "wait 0.1");
 			Assert.Contains("yeaahhhhh!!!", Shown);
+			Assert.Contains("label (250, 440, 200, 30) yeaahhhhh!!!", Shown);
 			Run("click 300 200", "wait 0.1");
 			Assert.Equal(5, GameManager.selectedPlayer);
 			Assert.Equal("Level1", Engine.LoadedLevel);
+			Assert.Empty(Errors);
 		}
 
 		[Fact]
@@ -76,11 +78,18 @@ namespace BeachTennis.Tests {
 			Run("click 16 16", "wait 0.1");
 			Assert.False(GameManager.globalSoundEnabled);
 			Assert.Contains("SoundOff", Shown);
+			Run("click 320 420", "wait 1", "click 520 280", "wait 2.5", "click 250 200", "wait 1");
+			Assert.Contains("Your name:", Shown);
+			Assert.Empty(Sounds);
 			Start("Level1");
 			Run("wait 1", "click 320 240");
 			Until(() => Umpire.gameState == (int)Umpire.states.WinPoint, 20);
 			Run("wait 3");
 			Assert.Empty(Sounds);
+			// back in the menu after the match, switching on plays the click
+			Start("MainMenu");
+			Run("wait 1", "click 16 16", "wait 0.1");
+			Assert.Equal(new[] { "Click" }, Sounds);
 			GameManager.globalSoundEnabled = true;
 		}
 	}

@@ -192,7 +192,16 @@ namespace UnityEngine {
 						if (c is MonoBehaviour m && m.enabled && m.awoken && !m.destroyed && go.selfActive) yield return m;
 		}
 
-		static void Each(string message) { foreach (MonoBehaviour m in Live()) Call(m, message, null); }
+		// as in Unity, a component's Start comes before its first Update, LateUpdate, FixedUpdate or OnGUI
+		static void Started(MonoBehaviour m) { if (!m.started) { m.started = true; Call(m, "Start", null); } }
+
+		// the scripts live when the pass begins; one switched off during it is skipped
+		static void Each(string message) {
+			foreach (MonoBehaviour m in Live().ToArray()) {
+				Started(m);
+				if (m.enabled && !m.destroyed && m.gameObject.selfActive) Call(m, message, null);
+			}
+		}
 
 		internal static void Step(Coroutine co) {
 			if (co.owner.destroyed) { co.done = true; return; }
@@ -208,7 +217,7 @@ namespace UnityEngine {
 			float dt = FrameTime * Time.timeScale;
 			Time.time += dt;
 			Time.deltaTime = dt;
-			foreach (MonoBehaviour m in Live()) if (!m.started) { m.started = true; Call(m, "Start", null); }
+			foreach (MonoBehaviour m in Live()) Started(m);
 			fixedTime += dt;
 			while (Time.fixedDeltaTime > 0 && fixedTime >= Time.fixedDeltaTime) {
 				fixedTime -= Time.fixedDeltaTime;
@@ -233,7 +242,9 @@ namespace UnityEngine {
 			Screen.Clear();
 			GUI.BeginFrame();
 			foreach (MonoBehaviour m in Live().OrderBy(m => m.guiDepth).ToArray()) {
+				Started(m);
 				GUI.depth = 0;
+				GUI.BeginScript();
 				Call(m, "OnGUI", null);
 				m.guiDepth = GUI.depth;
 			}

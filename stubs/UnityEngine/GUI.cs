@@ -31,7 +31,9 @@ namespace UnityEngine {
 		// the pointer in GUI coordinates: origin top-left
 		internal static Vector2 Pointer => new Vector2(Engine.MousePosition.x, Screen.height - Engine.MousePosition.y);
 
-		internal static void BeginFrame() { groups.Clear(); offset = Vector2.zero; clickUsed = false; color = Color.white; }
+		internal static void BeginFrame() { clickUsed = false; color = Color.white; }
+		// as in Unity, each script's OnGUI starts with no group open
+		internal static void BeginScript() { groups.Clear(); offset = Vector2.zero; }
 
 		static Rect Abs(Rect r) => new Rect(r.x + offset.x, r.y + offset.y, r.width, r.height);
 

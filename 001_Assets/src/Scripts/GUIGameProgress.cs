@@ -169,6 +169,8 @@ public partial class GUIGameProgress : MonoBehaviour {
 				currentWipeSpeed = 100.0f;
 			}
 			menuRect.x -= currentWipeSpeed * Time.deltaTime;
+		}else{
+			currentState = States.Disabled;
 		}
 	}
 	

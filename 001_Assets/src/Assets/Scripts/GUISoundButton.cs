@@ -15,6 +15,8 @@ public class GUISoundButton : MonoBehaviour {
 			GameManager.globalSoundEnabled = !GameManager.globalSoundEnabled;
 			if(GameManager.globalSoundEnabled)
 				EnableSounds();
+			else
+				AudioListener.volume = 0;
 		}
 	}
 

@@ -199,8 +199,8 @@ public class MenuEventHandler : MonoBehaviour
 	private void HighScoreButtonPressed()
 	{
 		SoundManager.PlaySound("buttonOther");
-		GameObject[] sendObjects = new GameObject[2]{HighScores,MainMenu};
-		HighScores.SendMessage("WipeOut",sendObjects);
+		GameObject[] sendObjects = new GameObject[2]{MainMenu,HighScores};
+		MainMenu.SendMessage("WipeOut",sendObjects);
 	}
 	
 	private void Init()

@@ -18,7 +18,9 @@ public class SoundManager : MonoBehaviour {
 		}
 	}
 	
+	// the sounds of the level it is called in
 	static public void EnableSounds(){
+		Init();
 		soundsEnabled = true;
 		AudioListener.volume = GameManager.globalSoundEnabled ? 1 : 0;
 	}

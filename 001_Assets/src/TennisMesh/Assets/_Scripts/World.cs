@@ -26,6 +26,17 @@ public class World : MonoBehaviour {
 	
 	private void ChangeLevel() {
 		Screen.lockCursor = false;
+		// a match entered from the classic menu hands its results back to the menu's kept handler
+		GameObject classicMenu = GameObject.Find("EventHandler");
+		if(classicMenu != null) {
+			MenuEventHandler menuHandler = classicMenu.GetComponent(typeof(MenuEventHandler)) as MenuEventHandler;
+			menuHandler.wonMatch = GameManager.wonMatch;
+			menuHandler.scoreTotals = GameManager.scoreTotals;
+			menuHandler.matchTotal = GameManager.matchTotal;
+			classicMenu.name = "OldEventHandler";
+			Application.LoadLevel("Menu");
+			return;
+		}
 		Application.LoadLevel("PostGameMenu");
 	}
 	
