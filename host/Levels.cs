@@ -173,8 +173,9 @@ namespace BeachTennis.Host {
 			challenges.backgroundImage = Tex("ChallengesBackground", 640, 480);
 			challenges.backButtonPosition = V(20, 420);
 			challenges.backButtonStyle = Style("BackButton", 80, 30);
-			challenges.minigame1Image = Tex("Minigame1", 200, 150);
-			challenges.minigame2Image = Tex("Minigame2", 200, 150);
+			// each picture named after the level that the Go button below it loads
+			challenges.minigame1Image = Tex("Minigame2", 200, 150);
+			challenges.minigame2Image = Tex("Minigame1", 200, 150);
 			challenges.minigame1ImagePosition = V(60, 80);
 			challenges.minigame2ImagePosition = V(380, 80);
 			challenges.text1Position = V(60, 240);
@@ -348,9 +349,11 @@ namespace BeachTennis.Host {
 			Add<RPCManager>(relay);
 		}
 
-		static GameObject CourtPlayer() {
+		// the challenges' player is playing from the start; the tutorial sets the state itself
+		static GameObject CourtPlayer(Player.states state = Player.states.None) {
 			GameObject player = PlayerObject("Player1", GameManager.selectedPlayer, 0, -1, -0.5f);
 			player.GetComponent<Player>().originalRotation = Quaternion.identity;
+			player.GetComponent<Player>().currentState = (int)state;
 			return player;
 		}
 
@@ -393,7 +396,7 @@ namespace BeachTennis.Host {
 
 		static void Minigame1() {
 			Court(true);
-			CourtPlayer();
+			CourtPlayer(Player.states.Playing);
 			GameObject managerObject = Obj("MinigameManager");
 			Add<AudioSource>(managerObject);
 			Minigame1Manager minigame = Add<Minigame1Manager>(managerObject);
@@ -419,7 +422,7 @@ namespace BeachTennis.Host {
 
 		static void Minigame2() {
 			Court(true);
-			CourtPlayer();
+			CourtPlayer(Player.states.Playing);
 			GameObject managerObject = Obj("MinigameManager");
 			Minigame2Manager minigame = Add<Minigame2Manager>(managerObject);
 			minigame.ballObject = GameObject.Find("Ball");

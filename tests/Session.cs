@@ -33,6 +33,16 @@ namespace BeachTennis.Tests {
 			return condition();
 		}
 
+		/// <summary>Plays a coming ball as a user would for a moment: the marker moved under its line, a click as it comes near.</summary>
+		public static void PlayBall() {
+			Rigidbody ball = Find<Rigidbody>("Ball");
+			Vector3 at = ball.transform.position;
+			if (ball.isKinematic || ball.velocity.z >= 0 || at.z > 10) { Run("wait 0.05"); return; }
+			float dx = at.x + ball.velocity.x * at.z / -ball.velocity.z - Find("Marker").transform.position.x;
+			Run("move " + (dx * 5).ToString(System.Globalization.CultureInfo.InvariantCulture) + " 0");
+			if (at.z < 4) Run("click 320 240", "wait 0.4");
+		}
+
 		public static GameObject Find(string name) => GameObject.Find(name);
 		public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 		public static string Shown => Host.Game.ScreenText();

@@ -35,14 +35,21 @@ namespace UnityEngine {
 		public float length = 1, speed = 1, time;
 		public WrapMode wrapMode;
 		public float normalizedTime { get => time / length; set => time = value * length; }
+		internal AnimationState Copy() => (AnimationState)MemberwiseClone();
 	}
 
 	public class Animation : Behaviour {
-		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		AnimationState playing;
 
 		/// <summary>For the host: gives the object a clip of this name and length.</summary>
 		public void AddState(string name, float length) => states[name] = new AnimationState { name = name, length = length };
+
+		// a copy made by Instantiate gets states of its own, as in Unity
+		internal void OwnStates() {
+			states = states.ToDictionary(p => p.Key, p => p.Value.Copy());
+			if (playing != null) playing = states[playing.name];
+		}
 
 		public AnimationState this[string name] => states.TryGetValue(name, out AnimationState s) ? s : null;
 

@@ -107,6 +107,7 @@ namespace UnityEngine {
 					foreach (FieldInfo f in Fields(pair.Key.GetType())) {
 						object v = f.GetValue(pair.Key);
 						if (v is Object o && o != null && map.TryGetValue(o, out Object mapped)) v = mapped;
+						else if (v is Material material) v = material.Copy(); // as in Unity, each copy gets its own material
 						else if (v is Array arr && typeof(Object).IsAssignableFrom(arr.GetType().GetElementType())) {
 							var a2 = (Array)arr.Clone();
 							for (int i = 0; i < a2.Length; i++)
@@ -115,6 +116,7 @@ namespace UnityEngine {
 						}
 						f.SetValue(pair.Value, v);
 					}
+			foreach (Object c in map.Values) (c as Animation)?.OwnStates();
 			building = wasBuilding;
 			if (!building)
 				foreach (GameObject go in copy.transform.Tree())
@@ -178,6 +180,7 @@ namespace UnityEngine {
 			Physics.Clear();
 			pendingLevel = null;
 			Time.timeScale = 1; Time.fixedDeltaTime = 0.02f;
+			Time.time = Time.realtimeSinceStartup = fixedTime = 0;
 			UnityEngine.Screen.width = 640; UnityEngine.Screen.height = 480;
 			Network.peerType = NetworkPeerType.Disconnected;
 			AudioListener.volume = 1;

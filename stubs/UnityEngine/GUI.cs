@@ -72,6 +72,11 @@ namespace UnityEngine {
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		public void SetColor(string property, Color c) => colors[property] = c;
 		public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : Color.white;
+		internal Material Copy() {
+			var copy = new Material { name = name, color = color, mainTexture = mainTexture };
+			foreach (var c in colors) copy.colors[c.Key] = c.Value;
+			return copy;
+		}
 	}
 
 	public enum TextAlignment { Left, Center, Right }
