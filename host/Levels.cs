@@ -202,7 +202,7 @@ namespace BeachTennis.Host {
 			Obj("CameraTarget", 0.85f, -2.55f, 12.5f);
 			GameObject court = Obj("Court", 0.85f, -3.05f, 12.5f);
 			court.layer = 8;
-			Add<BoxCollider>(court).size = new Vector3(40, 1, 60);
+			Add<BoxCollider>(court).size = new Vector3(1000, 1, 1000); // wherever a ball can come down
 			GameObject net = Obj("Net", 0.85f, -2.1f, 12.5f);
 			net.layer = 10;
 			Add<BoxCollider>(net).size = new Vector3(12, 0.9f, 0.4f);
@@ -255,7 +255,9 @@ namespace BeachTennis.Host {
 			manager.pauseObject.active = false;
 			manager.menuTextObject = Text("MenuText", null, "P or space: pause", 0.02f, 0.05f).gameObject;
 			manager.powerBarOne = Image("PowerBarOne", null, 5, 40, 0, 10);
-			manager.powerBarTwo = Image("PowerBarTwo", null, 550, 40, 0, 10);
+			// the second bar grows leftwards from its inset's x, which Manager sets
+			manager.powerBarTwo = Image("PowerBarTwo", null, 86, 40, 0, 10);
+			manager.powerBarTwo.transform.position = new Vector3(540 / 640f, 0, 0);
 			Hud("PlayerOneHUD", 1, 0);
 			if (!tutorialGame) Hud("PlayerTwoHUD", 2, 540);
 
@@ -319,7 +321,8 @@ namespace BeachTennis.Host {
 			GameObject scores = Obj("Scores");
 			Image("P1Score", scores, 260, 420, 56, 43);
 			Image("P2Score", scores, 340, 420, 56, 43);
-			Image("ScoreSeparator", scores, 300, 420, 56, 43);
+			// Manager sets the separator's inset from 0, so the object stands where it shows
+			Image("ScoreSeparator", scores, 0, 0, 56, 43).transform.position = new Vector3(300 / 640f, 420 / 480f, 0);
 			Image("MatchPoint", null, 270, 380, 100, 30);
 			Add<TextMesh>(Obj("P1ScoreBoardText"));
 			Add<TextMesh>(Obj("P2ScoreBoardText"));

@@ -107,11 +107,12 @@ namespace BeachTennis.Tests {
 			Assert.Equal("15-0", ScoreBoard);
 			Run("wait 0.1");
 			Assert.Equal(new[] { "applause", "fifhteen" }, Sounds);
+			Assert.Contains("image ScoreSeparator (300, 17, 56, 43) Separator", Shown);
 			Run("wait 1.5");
 			Assert.Equal(new[] { "applause", "fifhteen", "love" }, Sounds);
 			Point(1); Point(1); Point(2); Point(2); Point(2);
 			Assert.Equal("40-40", ScoreBoard);
-			Assert.Contains("ScoreSeparator (-40, 437, 141, 43) Deuce", Shown);
+			Assert.Contains("ScoreSeparator (260, 17, 141, 43) Deuce", Shown);
 			Point(2);
 			Assert.Equal("40-A", ScoreBoard);
 			Point(1);
@@ -135,12 +136,37 @@ namespace BeachTennis.Tests {
 				aiServed |= State == (int)Umpire.states.P2Serve1 && Find<Player>("Player2").serveReleased;
 				aiReturned |= State == (int)Umpire.states.Playing && Ball.lastPlayerHit == 2;
 				Run("wait 0.5");
+				// player two's power bar stays on its side
+				if (Engine.LoadedLevel == "Level1") Assert.True(Find("PowerBarTwo").transform.position.x * 640 + Find<GUITexture>("PowerBarTwo").pixelInset.x >= 540);
 			}
 			Assert.Equal("PostGameMenu", Engine.LoadedLevel);
 			Assert.True(aiServed && aiReturned);
 			Assert.Equal(GameManager.scoreTotals.Sum(), GameManager.matchTotal);
 			Assert.Equal(GameManager.wonMatch ? 2000 : 0, GameManager.scoreTotals[GameManager.MATCH]);
 			Assert.Empty(Errors);
+		}
+
+		[Fact]
+		public void APowerShotWinnerGetsTheCrowdsCallAndABallFarOutIsCalledToo() {
+			StartMatch();
+			Until(() => Serving, 2);
+			Shot(5, Umpire.serveSide == "right" ? -1.2f : 2.9f, 16);
+			Shot(20, 0.85f, 5);
+			Find("AIController").active = false; // the far player lets it go
+			Vector3 from = new Vector3(1f, -1.5f, 3f), power = new Vector3(0, 0, -1);
+			Ball.MoveTo(from);
+			Ball.Shoot(ShotScript.CalculateForceToTarget(from, new Vector3(2f, -2.55f, 20f), power, 1f), power);
+			Assert.True(Until(() => Sounds.Contains("fifhteen"), 6));
+			Assert.Equal(new[] { "applause", "guau", "fifhteen" }, Sounds);
+
+			// a curved ball far wide still comes down, and the umpire calls it
+			Assert.True(Until(() => Serving, 10));
+			Shot(5, Umpire.serveSide == "right" ? -1.2f : 2.9f, 16);
+			Shot(20, 0.85f, 5);
+			from = new Vector3(1f, -1.5f, 3f);
+			Ball.MoveTo(from);
+			Ball.Shoot(ShotScript.CalculateForceToTarget(from, new Vector3(40f, -2.55f, 50f), new Vector3(1, 0, 0), 1f), new Vector3(1, 0, 0));
+			Assert.True(Until(() => ScoreBoard == "15-15", 10));
 		}
 
 		[Fact]

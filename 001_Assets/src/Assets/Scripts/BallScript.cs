@@ -18,6 +18,7 @@ public class BallScript : MonoBehaviour {
 	private float groundPosition = -2.55f;
 	private float netZPosition = 12.5f;
 	private bool inMatch;
+	private bool superShotLanded;
 	private GameObject ballTarget;
 	private GameObject minigameManager;
 	private Manager managerScript;
@@ -44,6 +45,7 @@ public class BallScript : MonoBehaviour {
 		curvature = effect.x;
 		wasBananaShot = effect.x != 0;
 		wasSupershot = effect.z != 0;
+		superShotLanded = false;
 		lastPlayerHit = transform.position.z > netZPosition ? 2 : 1;
 		UpdateTarget();
 		if (inMatch) {
@@ -97,8 +99,9 @@ public class BallScript : MonoBehaviour {
 			if (minigameManager != null) {
 				minigameManager.SendMessage("BallCourtCollision", collision, SendMessageOptions.DontRequireReceiver);
 			}
-			if (inMatch && wasSupershot) {
-				wasSupershot = false;
+			// the power shot shakes the camera where it lands; the umpire reads the flag until the next shot
+			if (inMatch && wasSupershot && !superShotLanded) {
+				superShotLanded = true;
 				Umpire.HandleSuperShotBounce();
 			}
 		}
