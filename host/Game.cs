@@ -8,10 +8,14 @@ namespace BeachTennis.Host {
 	public static class Game {
 		/// <summary>Where the high-score server is, when --scores gives it.</summary>
 		public static string ScoresUrl;
+		/// <summary>A network match, with --peer: the stand-in network connected, Player2 driven by the peer's RPCs.</summary>
+		public static bool Peer;
 
-		public static void Start(string level, string src = null, string scores = null) {
+		public static void Start(string level, string src = null, string scores = null, bool peer = false) {
 			Application.srcValue = src ?? Levels.DefaultPage;
 			ScoresUrl = scores;
+			Peer = peer;
+			if (peer) Network.peerType = NetworkPeerType.Server;
 			if (scores != null) TopTen.PostScoreURL = scores + "PostScore.ashx";
 			Engine.Levels = Levels.Names;
 			Engine.LevelBuilder = Levels.Build;
@@ -19,6 +23,13 @@ namespace BeachTennis.Host {
 		}
 
 		static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+		// an RPC argument: x,y,z a Vector3, a number, else the word
+		static object Argument(string word) {
+			string[] xyz = word.Split(',');
+			if (xyz.Length == 3) return new Vector3(Number(xyz[0]), Number(xyz[1]), Number(xyz[2]));
+			return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out float n) ? n : word;
+		}
 
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Engine.Frame(); }
 
@@ -50,6 +61,7 @@ namespace BeachTennis.Host {
 					foreach (char c in text) { Engine.Typed = c.ToString(); Engine.Frame(); }
 					break;
 				case "screen": Console.WriteLine(ScreenText()); break;
+				case "rpc": GameObject.Find("RPCManager").GetComponent<NetworkView>().Receive(words[1], words.Skip(2).Select(Argument).ToArray()); break;
 				default: Console.WriteLine("unknown command: " + words[0]); break;
 			}
 		}

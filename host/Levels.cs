@@ -317,7 +317,7 @@ namespace BeachTennis.Host {
 		static void Match() {
 			GameObject managerObject = Court(false);
 			Add<Umpire>(Obj("Umpire"));
-			Add<AIControllerNew>(Obj("AIController"));
+			if (!Game.Peer) Add<AIControllerNew>(Obj("AIController")); // in a network match the peer plays Player2
 			GameObject scores = Obj("Scores");
 			Image("P1Score", scores, 260, 420, 56, 43);
 			Image("P2Score", scores, 340, 420, 56, 43);
@@ -330,6 +330,7 @@ namespace BeachTennis.Host {
 			Text("Message", null, "Net!");
 
 			World world = Add<World>(Obj("WorldController"));
+			world.multiplayerGame = Game.Peer;
 			world.SteffiPrefab = Engine.Asset(PlayerObject("SteffiPrefab", 1, 0, -1, 0));
 			world.GabrielaPrefab = Engine.Asset(PlayerObject("GabrielaPrefab", 2, 0, -1, 0));
 			world.JamesPrefab = Engine.Asset(PlayerObject("JamesPrefab", 3, 0, -1, 0));

@@ -1,14 +1,16 @@
 using System;
 using BeachTennis.Host;
 
-// dotnet run --project host -- [LEVEL] [--src PAGE-URL] [--scores SERVER-URL]; then one command a line on standard input
+// dotnet run --project host -- [LEVEL] [--src PAGE-URL] [--scores SERVER-URL] [--peer]; then one command a line on standard input
 string level = "Loading", src = null, scores = null;
+bool peer = false;
 for (int i = 0; i < args.Length; i++) {
 	if (args[i] == "--src") src = args[++i];
 	else if (args[i] == "--scores") scores = args[++i];
+	else if (args[i] == "--peer") peer = true;
 	else level = args[i];
 }
-Game.Start(level, src, scores);
+Game.Start(level, src, scores, peer);
 string line;
 while ((line = Console.ReadLine()) != null) {
 	try { Game.Run(line); }

@@ -12,14 +12,14 @@ namespace BeachTennis.Tests {
 	public static class Session {
 		public static List<string> Output = new List<string>();
 
-		public static void Start(string level, string src = null, string scores = null, int seed = 7, Action before = null) {
+		public static void Start(string level, string src = null, string scores = null, int seed = 7, Action before = null, bool peer = false) {
 			Engine.Reset();
 			before?.Invoke();
 			typeof(BackEndCreator).GetField("created", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 			UnityEngine.Random.seed = seed;
 			Output = new List<string>();
 			Engine.Output = Output.Add;
-			Host.Game.Start(level, src, scores);
+			Host.Game.Start(level, src, scores, peer);
 		}
 
 		public static void Run(params string[] commands) { foreach (string c in commands) Host.Game.Run(c); }

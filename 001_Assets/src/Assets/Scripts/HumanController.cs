@@ -127,8 +127,7 @@ public class HumanController : MonoBehaviour {
         if (Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1)) {
             if (!player.releasingShot) {
                 bool isLobbing = Input.GetMouseButtonDown(1);
-                shotStrength = player.PrepareShot(isLobbing);
-                player.SetDefaultShootTarget(DecideBallTarget());
+                shotStrength = player.PrepareShotEvent(DecideBallTarget(), isLobbing);
                 halo.DrawHalo();
                 player.CanMove(false);
                 previousMousePosition = mousePosition;

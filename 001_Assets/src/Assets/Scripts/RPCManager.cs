@@ -23,6 +23,9 @@ public class RPCManager : MonoBehaviour {
 	
 	[RPC]
 	void BallSuperShoot(Vector3 ballPos, Vector3 shootForce, float curvature){
+		ball.MoveTo (ballPos);
+		player.PowerShot();
+		player.HitBallMP(shootForce, curvature);
 	}	
 	
 	private Vector3 InvertVectorXZ(Vector3 vect){

@@ -274,6 +274,8 @@ public class Player : MonoBehaviour {
 			player.animation["golpe"].speed = shootAnimationSpeed;
 			player.animation["reves"].speed = shootAnimationSpeed;
 			player.animation["smash"].speed = shootAnimationSpeed;
+			// the peer's shot, a power shot when PowerShot said so
+			ball.Shoot(hitForce, new Vector3(curvature, 0, isSuperShot ? -1 : 0));
 			if (currentShotType != (int)shotTypes.None) {
 				lastHitTime = Time.time;
 				if (animated) {
