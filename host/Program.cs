@@ -16,3 +16,4 @@ while ((line = Console.ReadLine()) != null) {
 	try { Game.Run(line); }
 	catch (Exception e) { Console.WriteLine("error: " + e.Message); }
 }
+UnityEngine.WWW.Finish();

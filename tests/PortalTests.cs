@@ -81,7 +81,7 @@ namespace BeachTennis.Tests {
 		}
 
 		[Fact]
-		public void SubmitSendsTheScoreEncryptedWithTheGamesBlowfishKey() {
+		public void ALostMatchTellsThePortalItIsOverAndSubmitSendsTheScoreEncryptedWithTheGamesBlowfishKey() {
 			using var portal = new Portal();
 			StartPortal(portal.Page("get", "1111"));
 			GameManager.InitGame();
@@ -89,7 +89,11 @@ namespace BeachTennis.Tests {
 			GameManager.wonMatch = false;
 			GameManager.scoreTotals = new int[5];
 			Application.LoadLevel("PostGameMenu");
-			Run("wait 0.1", "click 300 420", "wait 2", "click 420 340");
+			Run("wait 0.1", "click 300 420", "wait 2");
+			Assert.Equal(new[] { "load", "over", "play" }, portal.Actions(3).OrderBy(a => a));
+			var over = HttpUtility.ParseQueryString(portal.Requests.Single(r => r.Query.Contains("action=over")).Query);
+			Assert.Equal(Md5("overPLAYER7S14242" + over["rn"] + "YOUR_MD5_KEY"), over["cr"]);
+			Run("click 420 340");
 			string opened = Output.Single(l => l.StartsWith("open url: ")).Substring(10);
 			Assert.StartsWith($"http://127.0.0.1:{portal.Port}/score?game=1&param=", opened);
 			byte[] secret = Convert.FromHexString(HttpUtility.ParseQueryString(new Uri(opened).Query)["param"]);
@@ -100,7 +104,12 @@ namespace BeachTennis.Tests {
 			Assert.Equal("12345", fields["score"]);
 			Assert.Equal("PLAYER7", fields["pn"]);
 			Assert.Equal(Md5(text.Substring(0, text.IndexOf("&cr=")) + "YOUR_BLOWFISH_KEY"), fields["cr"]);
-			Assert.Contains("quit", portal.Actions(3));
+			Assert.Contains("quit", portal.Actions(4));
+
+			// a challenge's results end the game too
+			Application.LoadLevel("Minigame1");
+			Run("wait 47");
+			Assert.Equal(2, portal.Actions(5).Count(a => a == "over"));
 		}
 
 		[Fact]

@@ -8,10 +8,18 @@ using System.Threading.Tasks;
 namespace UnityEngine {
 	public class WWW {
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		static readonly List<Task> inFlight = new List<Task>();
 		readonly Task<string> request;
 		public WWW(string url) {
 			Engine.Log("web request: " + url);
 			request = Get(url);
+			lock (inFlight) { inFlight.RemoveAll(t => t.IsCompleted); inFlight.Add(request); }
+		}
+		/// <summary>For the host at its end: lets the requests still in flight finish, each bounded by the timeout.</summary>
+		public static void Finish() {
+			Task[] pending;
+			lock (inFlight) pending = inFlight.ToArray();
+			try { Task.WaitAll(pending); } catch (AggregateException) { }
 		}
 		static async Task<string> Get(string url) {
 			using HttpResponseMessage response = await client.GetAsync(url);

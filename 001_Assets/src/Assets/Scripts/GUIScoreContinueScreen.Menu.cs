@@ -25,6 +25,12 @@ public partial class GUIScoreContinueScreen : MonoBehaviour {
 		portal.SubmitScore();
 	}
 
+	// tells the portal that the game is over for the player
+	public static void EndPortalGame () {
+		CalreVoConnection portal = GameObject.Find("CalreVoBackEnd").GetComponent(typeof(CalreVoConnection)) as CalreVoConnection;
+		portal.EndGame();
+	}
+
 	private void Init () {
 		Vector2 resScale = new Vector2(FullScreenHandler.currentResolution.width / menuResolution.x, FullScreenHandler.currentResolution.height / menuResolution.y);
 		menuRect = new Rect(menuRect.x, 0, FullScreenHandler.currentResolution.width, FullScreenHandler.currentResolution.height);

@@ -90,9 +90,11 @@ public class PostGameEventHandler : MonoBehaviour {
 					StartWipeTransition(MatchScores, WinMatch);
 				}else{
 					StartWipeTransition(MatchScores, WinTournamentScore);	
+					GUIScoreContinueScreen.EndPortalGame();
 					}
 			}else{
 				StartWipeTransition(MatchScores, LoseMatch);
+				GUIScoreContinueScreen.EndPortalGame();
 			}
 		}else{
 			StartWipeTransition(MatchScores, LoseMatch);

@@ -226,6 +226,7 @@ public class Minigame1Manager : MonoBehaviour {
 			resultsScreen.active = true;
 			resultsScreen.SendMessage("SetLabel", this.points.ToString());
 			this.gameEnded = true;
+			GUIScoreContinueScreen.EndPortalGame();
 			this.manager.enabled = false;
 			Screen.lockCursor = false;
 			SoundManager.DisableSounds();

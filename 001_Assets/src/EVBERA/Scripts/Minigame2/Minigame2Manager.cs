@@ -226,6 +226,8 @@ public class Minigame2Manager : MonoBehaviour {
 			manager.resetPowerOne();
 			UpdateInvaderList();
 			HandleInvadersStates();
+			if(this.gameEnded)
+				GUIScoreContinueScreen.EndPortalGame();
 			HandleBallShooting();
 		}
 	}
