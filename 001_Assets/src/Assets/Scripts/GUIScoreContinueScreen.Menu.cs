@@ -18,17 +18,21 @@ public partial class GUIScoreContinueScreen : MonoBehaviour {
 		GUI.EndGroup();
 	}
 
+	// the portal's connection, kept by the back end
+	private static CalreVoConnection Portal () {
+		return GameObject.Find("CalreVoBackEnd").GetComponent(typeof(CalreVoConnection)) as CalreVoConnection;
+	}
+
 	// hands the tournament total to the portal
 	public static void SubmitTournamentTotal () {
-		CalreVoConnection portal = GameObject.Find("CalreVoBackEnd").GetComponent(typeof(CalreVoConnection)) as CalreVoConnection;
+		CalreVoConnection portal = Portal();
 		portal.SetScore(GameManager.tournamentTotal);
 		portal.SubmitScore();
 	}
 
 	// tells the portal that the game is over for the player
 	public static void EndPortalGame () {
-		CalreVoConnection portal = GameObject.Find("CalreVoBackEnd").GetComponent(typeof(CalreVoConnection)) as CalreVoConnection;
-		portal.EndGame();
+		Portal().EndGame();
 	}
 
 	private void Init () {
