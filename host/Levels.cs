@@ -51,6 +51,13 @@ namespace BeachTennis.Host {
 			t.enabled = enabled;
 			return t;
 		}
+		// a HUD texture that the game does not place itself keeps its place and size in full screen
+		static GUITexture Scaled(GUITexture t) {
+			FullScreenOffset offset = Add<FullScreenOffset>(t.gameObject);
+			offset.resizeTexture = true;
+			offset.texture = t;
+			return t;
+		}
 		static GUIText Text(string name, GameObject parent, string text, float x = 0.5f, float y = 0.5f) {
 			GUIText t = Add<GUIText>(Obj(name, x, y, 0, parent));
 			t.text = text;
@@ -234,7 +241,7 @@ namespace BeachTennis.Host {
 			Add<Camera>(cameraObject);
 			Add<GUILayer>(cameraObject);
 			TennisCameraScript cameraScript = Add<TennisCameraScript>(cameraObject);
-			GUITexture black = Image("BlackScreen", null, 0, 0, 640, 480);
+			GUITexture black = Scaled(Image("BlackScreen", null, 0, 0, 640, 480));
 			black.color = new Color(0, 0, 0, 0);
 
 			GameObject managerObject = Obj("Manager");
@@ -272,16 +279,13 @@ namespace BeachTennis.Host {
 			HudPlayer hud = Add<HudPlayer>(hudObject);
 			hud.playerNumber = number;
 			hud.players = Texs("HudFace", 5, 64, 64);
-			hud.playerSelected = Image(name + "Face", hudObject, x, 400, 64, 64);
+			hud.playerSelected = Scaled(Image(name + "Face", hudObject, x, 400, 64, 64));
 			hud.playerName = Text(name + "Name", hudObject, "", (x + 10) / 640, 0.8f);
 			hud.playerName.pixelOffset = new Vector2(0, -20);
-			FullScreenOffset faceOffset = Add<FullScreenOffset>(hud.playerSelected.gameObject);
-			faceOffset.resizeTexture = true;
-			faceOffset.texture = hud.playerSelected;
 			Add<FullScreenOffset>(hud.playerName.gameObject).text = hud.playerName;
-			hud.ballServing = Image(name + "Serving", hudObject, x + 70, 440, 16, 16);
-			hud.maxBar = Image(name + "MaxBar", hudObject, x, 60, 86, 10);
-			hud.games = new[] { Image(name + "Game1", hudObject, x, 380, 16, 16, false), Image(name + "Game2", hudObject, x + 20, 380, 16, 16, false), Image(name + "Game3", hudObject, x + 40, 380, 16, 16, false) };
+			hud.ballServing = Scaled(Image(name + "Serving", hudObject, x + 70, 440, 16, 16));
+			hud.maxBar = Scaled(Image(name + "MaxBar", hudObject, x, 60, 86, 10));
+			hud.games = new[] { 0, 1, 2 }.Select(i => Scaled(Image(name + "Game" + (i + 1), hudObject, x + 20 * i, 380, 16, 16, false))).ToArray();
 		}
 
 		// a player: the Player script with its animation states, the ball in the hand, the power shot effect, and the trigger of its racket
@@ -317,16 +321,17 @@ namespace BeachTennis.Host {
 		static void Match() {
 			GameObject managerObject = Court(false);
 			Add<Umpire>(Obj("Umpire"));
-			if (!Game.Peer) Add<AIControllerNew>(Obj("AIController")); // in a network match the peer plays Player2
+			// in a network match the peer plays Player2; the umpire's new match still refreshes the object
+			Add<AIControllerNew>(Obj("AIController")).enabled = !Game.Peer;
 			GameObject scores = Obj("Scores");
-			Image("P1Score", scores, 260, 420, 56, 43);
-			Image("P2Score", scores, 340, 420, 56, 43);
+			Scaled(Image("P1Score", scores, 260, 420, 56, 43));
+			Scaled(Image("P2Score", scores, 340, 420, 56, 43));
 			// Manager sets the separator's inset from 0, so the object stands where it shows
 			Image("ScoreSeparator", scores, 0, 0, 56, 43).transform.position = new Vector3(300 / 640f, 420 / 480f, 0);
-			Image("MatchPoint", null, 270, 380, 100, 30);
+			Scaled(Image("MatchPoint", null, 270, 380, 100, 30));
 			Add<TextMesh>(Obj("P1ScoreBoardText"));
 			Add<TextMesh>(Obj("P2ScoreBoardText"));
-			Image("WinGameScreen", null, 170, 190, 300, 100);
+			Scaled(Image("WinGameScreen", null, 170, 190, 300, 100));
 			Text("Message", null, "Net!");
 
 			World world = Add<World>(Obj("WorldController"));

@@ -9,14 +9,14 @@ namespace BeachTennis.Tests {
 		static int State => Umpire.gameState;
 		static bool Serving => State >= (int)Umpire.states.P1Serve1 && State <= (int)Umpire.states.P2Serve2;
 
-		static void StartMatch(int court = 1, int player = 3, int opponent = 1) {
+		static void StartMatch(int court = 1, int player = 3, int opponent = 1, bool peer = false) {
 			GameManager.globalSoundEnabled = true;
 			GameManager.currentCourt = court;
 			GameManager.selectedPlayer = player;
 			GameManager.opponentPlayer = opponent;
 			GameManager.playerName = "Ana";
 			GameManager.ResetScores();
-			Start("Level" + (court > 3 ? 3 : court));
+			Start("Level" + (court > 3 ? 3 : court), peer: peer);
 			Run("wait 0.2");
 		}
 
@@ -193,18 +193,24 @@ namespace BeachTennis.Tests {
 		[Fact]
 		public void TheFullScreenButtonOfThePauseScalesTheHud() {
 			StartMatch();
-			Run("key p", "click 48 464");
+			Run("wait 1", "click 320 240", "wait 6", "key p", "click 48 464");
 			Assert.Equal(1024, UnityEngine.Screen.width);
 			Assert.Equal(new Rect(0, 640, 102.4f, 102.4f).ToString(), Find<GUITexture>("PlayerOneHUDFace").pixelInset.ToString());
 			Assert.Equal(new Vector2(0, -32), Find<GUIText>("PlayerOneHUDName").pixelOffset);
+			// the scores either side of the separator, the pause's dimmer over the whole screen
+			foreach (string shown in new[] { "P1Score (416, 27, 90, 69)", "ScoreSeparator (480, 53,", "P2Score (544, 27, 90, 69)", "BlackScreen (0, 0, 1024, 768)" })
+				Assert.Contains("image " + shown, Shown);
 			Run("click 76 741");
 			Assert.Equal(640, UnityEngine.Screen.width);
 			Assert.Equal(new Rect(0, 400, 64, 64).ToString(), Find<GUITexture>("PlayerOneHUDFace").pixelInset.ToString());
+			Assert.Contains("image P1Score (260, 17, 56, 43)", Shown);
 		}
 
-		[Fact]
-		public void AFlawlessWinOnCourt3BringsTheUmpireDownForTheBonusMatch() {
-			StartMatch(court: 3);
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void AFlawlessWinOnCourt3BringsTheUmpireDownForTheBonusMatch(bool peer) {
+			StartMatch(court: 3, peer: peer);
 			Find<World>("WorldController").WinMatch(true, true);
 			Assert.Equal(4, GameManager.currentCourt);
 			Assert.True(Until(() => Find<UmpireCharacterTransition>("Player2") != null, 10));
@@ -212,7 +218,8 @@ namespace BeachTennis.Tests {
 			Assert.Equal(5, Find<Player>("Player2").playerModel);
 			Assert.True(Vector3.Distance(Find("Player2").transform.position, new Vector3(1.3f, -1, 25.2f)) < 0.5f);
 			Assert.True(Until(() => State == (int)Umpire.states.P2Serve1, 5), State + " " + Output.Last());
-			Assert.True(Until(() => Ball.lastPlayerHit == 2, 10));
+			// in a network match the peer, not the computer, serves for the umpire
+			Assert.Equal(!peer, Until(() => Ball.lastPlayerHit == 2, 10));
 			Assert.Equal("Level3", Engine.LoadedLevel);
 			Assert.Empty(Errors);
 		}

@@ -69,6 +69,17 @@ namespace BeachTennis.Tests {
 			Assert.Equal(new[] { "applause", "oh" }, Sounds.Take(2));
 			Assert.Empty(Errors);
 		}
+
+		[Fact]
+		public void APeersPowerShotOutOfReachFlagsOnlyThatShot() {
+			GameManager.selectedPlayer = 3; GameManager.opponentPlayer = 1;
+			Start("Level1", peer: true);
+			Run("wait 0.5", "rpc MovePlayer 6,-1,25", "wait 0.5", "down", "wait 2", "up", "wait 2.6");
+			Run("rpc BallSuperShoot 1,0,20 0,30,-100 0");
+			Assert.True(Ball.wasSupershot);
+			Run("wait 1", "rpc BallShoot 1,0,20 0,30,-100 0");
+			Assert.False(Ball.wasSupershot);
+		}
 	}
 
 	public class ScoreManagerTests {

@@ -276,6 +276,7 @@ public class Player : MonoBehaviour {
 			player.animation["smash"].speed = shootAnimationSpeed;
 			// the peer's shot, a power shot when PowerShot said so
 			ball.Shoot(hitForce, new Vector3(curvature, 0, isSuperShot ? -1 : 0));
+			isSuperShot = false; // the shot that used the flag ends it
 			if (currentShotType != (int)shotTypes.None) {
 				lastHitTime = Time.time;
 				if (animated) {
