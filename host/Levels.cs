@@ -22,7 +22,7 @@ namespace BeachTennis.Host {
 			switch (level) {
 				case "Loading": Loading(); break;
 				case "MainMenu": MainMenu(); break;
-				case "Level1": case "Level2": case "Level3": Match(); break;
+				case "Level1": case "Level2": case "Level3": Match(level[5] - '0'); break;
 				case "PostGameMenu": PostGameMenu(); break;
 				case "Tutorial": Tutorial(); break;
 				case "Minigame1": Minigame1(); break;
@@ -318,11 +318,14 @@ namespace BeachTennis.Host {
 			return root;
 		}
 
-		static void Match() {
+		static void Match(int court) {
 			GameObject managerObject = Court(false);
 			Add<Umpire>(Obj("Umpire"));
 			// in a network match the peer plays Player2; the umpire's new match still refreshes the object
-			Add<AIControllerNew>(Obj("AIController")).enabled = !Game.Peer;
+			AIControllerNew ai = Add<AIControllerNew>(Obj("AIController"));
+			ai.enabled = !Game.Peer;
+			// each court's computer plays at its own level, harder court by court
+			ai.AILevel = court;
 			GameObject scores = Obj("Scores");
 			Scaled(Image("P1Score", scores, 260, 420, 56, 43));
 			Scaled(Image("P2Score", scores, 340, 420, 56, 43));

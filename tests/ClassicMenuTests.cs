@@ -36,6 +36,12 @@ namespace BeachTennis.Tests {
 			var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
 			probe.Start(); int port = ((IPEndPoint)probe.LocalEndpoint).Port; probe.Stop();
 			using var server = new ScoreServer.ScoreServer(port);
+			// no scores yet: an empty list
+			Start("Menu", scores: server.Url);
+			Run("wait 0.2", "click 320 280");
+			Assert.True(Until(() => { Thread.Sleep(20); return !Shown.Contains("Downloading"); }, 5));
+			Assert.Empty(Errors);
+
 			server.Scores.Add(("Ann", 9000));
 			server.Scores.Add(("Cid", 100));
 			Start("Menu", scores: server.Url);

@@ -98,6 +98,29 @@ namespace BeachTennis.Tests {
 			Assert.True(Until(() => Serving, 6));
 			Assert.Equal((int)Umpire.states.P1Serve1, State);
 			Assert.Equal(side, Umpire.serveSide);
+
+			// a fault, a net second serve played again, then the point: the next point is served from the other side
+			Shot(5, 0.85f, 30);
+			Assert.True(Until(() => State == (int)Umpire.states.P1Serve2, 6));
+			Shot(5, side == "right" ? -1.2f : 2.9f, 16, net: true);
+			Assert.True(Until(() => State == (int)Umpire.states.P1Serve2, 6));
+			Point(1);
+			Assert.True(Until(() => Serving, 6));
+			Assert.NotEqual(side, Umpire.serveSide);
+
+			// player two's net serve that player one hits before it bounces is played again from the same side
+			Point(1); Point(1); Point(1);
+			Assert.True(Until(() => State == (int)Umpire.states.P2Serve1, 6));
+			side = Umpire.serveSide;
+			Ball.MoveTo(new Vector3(0.85f, -1.5f, 20));
+			Umpire.HandleBallShoot();
+			Umpire.HandleBallBounce(On("Net"));
+			Ball.MoveTo(new Vector3(0.85f, -1.5f, 5));
+			Umpire.HandleBallShoot();
+			Assert.Equal("umpirenet", Sounds.Last());
+			Assert.True(Until(() => Serving, 6));
+			Assert.Equal((int)Umpire.states.P2Serve1, State);
+			Assert.Equal(side, Umpire.serveSide);
 		}
 
 		[Fact]
@@ -130,6 +153,7 @@ namespace BeachTennis.Tests {
 		[Fact]
 		public void AMatchPlayedToItsEndLoadsPostGameMenuWithTheTotals() {
 			StartMatch();
+			Assert.Equal(1.9f, Find<Player>("Player2").maxMoveSpeed); // the first court's computer plays at level 1
 			bool aiReturned = false, aiServed = false;
 			for (int i = 0; i < 400 && Engine.LoadedLevel == "Level1"; i++) {
 				if (State == (int)Umpire.states.P1Serve1 || State == (int)Umpire.states.P1Serve2) Run("click 320 240");

@@ -95,11 +95,11 @@ namespace BeachTennis.Tests {
 			Assert.Equal(6090, ScoreManager.matchTotal);
 			Assert.Equal(6190, ScoreManager.tournamentTotal);
 
-			// the ratio counts in whole numbers: fewer points won than lost is no ratio at all
+			// fewer points won than lost still earns its share of the ratio, a fraction of quality counts, no serve counts nothing
 			ScoreManager.Initialize();
 			ScoreManager.CountPoint(1); ScoreManager.CountPoint(2); ScoreManager.CountPoint(2);
-			ScoreManager.AddShotQuality(1); ScoreManager.AddServeQuality(1);
-			Assert.Equal(0, ScoreManager.CalculateTotals()[0]);
+			ScoreManager.AddShotQuality(0.5f);
+			Assert.Equal(new[] { 1333, 5, 0, 0, 0 }, ScoreManager.CalculateTotals());
 		}
 	}
 

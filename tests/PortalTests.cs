@@ -55,6 +55,7 @@ namespace BeachTennis.Tests {
 		static void StartPortal(string page) {
 			foreach (Type t in new[] { typeof(CalreVo.Messenger), typeof(CalreVo.Constants), typeof(CalreVo.Game) })
 				t.GetField("__initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+			typeof(CalreVo.Messenger).GetField("__startTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, default(DateTime)); // as in a new run
 			Start("Loading", page);
 			Run("wait 0.1");
 		}
@@ -76,6 +77,7 @@ namespace BeachTennis.Tests {
 				Assert.Equal("4242", query["gameid"]);
 				Assert.Equal("PLAYER7", query["userid"]);
 				Assert.Equal("S1", query["sid"]);
+				if (query["action"] != "play") Assert.Equal("0", query["d1"]); // the time it took to load
 				Assert.Equal(Md5(query["action"] + "PLAYER7S14242" + query["rn"] + "YOUR_MD5_KEY"), query["cr"]);
 			}
 		}
@@ -127,6 +129,15 @@ namespace BeachTennis.Tests {
 				Assert.Empty(portal.Actions(0));
 				Assert.DoesNotContain(Output, l => l.StartsWith("web request"));
 			}
+			// a short or missing events value leaves the rest switched on; a page without a tracking address still starts
+			using (var portal = new Portal()) {
+				StartPortal(portal.Page("get", "10"));
+				Assert.Equal(new[] { "load" }, portal.Actions(1));
+				StartPortal("http://127.0.0.1/game/?sw7=" + Uri.EscapeDataString($"method=get&url=http://127.0.0.1:{portal.Port}/track?"));
+				Assert.Equal(new[] { "load", "load", "play" }, portal.Actions(3).OrderBy(a => a));
+			}
+			StartPortal("http://127.0.0.1/game/?sw7=" + Uri.EscapeDataString("method=get&events=1111"));
+			Assert.Empty(Errors);
 		}
 	}
 }

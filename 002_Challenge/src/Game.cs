@@ -111,6 +111,7 @@ namespace CalreVo{
             double rn = GetTimer();	
             double timeAdjustement = rn - __playStart;
             __playTime += Math.Round((double)(timeAdjustement / 1000));
+            __playStart = rn;
             Messenger.SendAction ("over", true);
         }
         

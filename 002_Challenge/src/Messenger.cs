@@ -20,6 +20,7 @@ namespace CalreVo{
         public static void  Initialize(Dictionary<string, string> mainParameters, string md5, string blowfish, string gData, string gVersion){
             if (!__initialized) {
                 __initialized = true;
+                __startTime = DateTime.Now;
                 double time = Math.Round(GetTimer() / 1000.0);
                 Constants.Initialize(mainParameters, gData, gVersion, time);
                 
@@ -27,8 +28,6 @@ namespace CalreVo{
     
                 __md5Key = md5;
                 __blowfishKey = blowfish;
-    
-                __startTime = DateTime.Now;
     
                 Load();
             }

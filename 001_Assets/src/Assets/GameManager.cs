@@ -58,7 +58,7 @@ public class GameManager : MonoBehaviour
 
 		public static void CalculateTotalScore ()
 		{
-				if (wonPoints == 0)
+				if (wonPoints == 0 && lostPoints == 0)
 					wonPoints = 1;
 
 				if (lostPoints == 0) 

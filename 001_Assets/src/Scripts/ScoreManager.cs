@@ -32,9 +32,9 @@ public class ScoreManager : MonoBehaviour {
 	}
 	
 	public static int[] CalculateTotals(){ //calcula los totales por calidad y los totales generales
-		 pointsRatio = ((wonPoints+1) / (lostPoints+1))*2000;  //puntaje por diferencia de puntos obtenido
-		 shotQuality = ((int)(shotQualityAcum/shotQualityCounter))*10; //puntaje calidad de golpes
-		 serveQuality = ((int)(serveQualityAcum/serveQualityCounter))*10; //puntaje calidad de servicios
+		 pointsRatio = (int)((wonPoints+1) / (float)(lostPoints+1)*2000);  //puntaje por diferencia de puntos obtenido
+		 shotQuality = (int)(shotQualityAcum/Mathf.Max(1, shotQualityCounter)*10); //puntaje calidad de golpes
+		 serveQuality = (int)(serveQualityAcum/Mathf.Max(1, serveQualityCounter)*10); //puntaje calidad de servicios
 		 wonSupershots = supershotCounter*2000; //puntaje supergolpes
 		 totals = new int[5]; // Puntajes que se mostraran en el score
 		 totals[0] =  pointsRatio; // Ratio de puntos

@@ -14,7 +14,8 @@ public partial class GUIMainMenu : MonoBehaviour {
 		logoOriginalXPosition = logoRect.x;
 
 		Vector2[] positions = FullScreenHandler.fullscreen ? new Vector2[] {button1PositionFS, button2PositionFS, button3PositionFS} :
-			new Vector2[] {button1Position * resScale.x, button2Position * resScale.x, button3Position * resScale.x};
+			new Vector2[] {new Vector2 (button1Position.x * resScale.x, button1Position.y * resScale.y), new Vector2 (button2Position.x * resScale.x, button2Position.y * resScale.y),
+				new Vector2 (button3Position.x * resScale.x, button3Position.y * resScale.y)};
 		buttonRects = new Rect[4];
 		for (int i = 1; i <= 3; i++) {
 			buttonRects [i] = new Rect (positions [i - 1].x, positions [i - 1].y, buttonStyle.normal.background.width * resScale.x, buttonStyle.normal.background.height * resScale.y);

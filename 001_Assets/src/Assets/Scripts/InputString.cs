@@ -40,8 +40,8 @@ public class InputString : MonoBehaviour
 								guiText.text += char.ToUpper(c);
 							else			
                             	guiText.text += c;
+							count++;
 						}
-                        count++;
                     }
                     break;
             }

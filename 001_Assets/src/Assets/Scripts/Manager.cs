@@ -70,7 +70,7 @@ public class Manager : MonoBehaviour {
 			if(powerOn)
 			{
 				Rect newRect = powerBarOne.pixelInset;
-				if(newRect.width+addAmount<=86*mPower.x)
+				if(newRect.width+addAmount*mPower.x<=86*mPower.x)
 				{
 					newRect.width+=addAmount*mPower.x;
 				}
@@ -101,7 +101,7 @@ public class Manager : MonoBehaviour {
 			if(powerOn)
 			{
 				Rect newRect = powerBarTwo.pixelInset;
-				if(newRect.xMax-addAmount>=5*mPower.x)
+				if(newRect.xMax-addAmount*mPower.x>=5*mPower.x)
 				{
 					newRect.xMax-=addAmount*mPower.x;
 				}
@@ -523,6 +523,7 @@ public class Manager : MonoBehaviour {
 		Message = GameObject.Find("Message");
 		if(Message != null)
 		{
+			textBack = Message.guiText;
 			Message.SetActiveRecursively(false);
 		}
 		

@@ -327,7 +327,7 @@ public class MenuEventHandler : MonoBehaviour
 		print("Game Reloaded...");
 		Network.Disconnect();
 		MultiplayerLoad.SetActiveRecursively(false);
-		Destroy(this);
+		Destroy(gameObject);
 		Application.LoadLevel("Menu");
 	}
 	

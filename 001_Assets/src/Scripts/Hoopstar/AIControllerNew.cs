@@ -118,7 +118,7 @@ public class AIControllerNew : MonoBehaviour
 		// Use more bounce shot if there's more curve
 		// AI gets so complex it's just simpler to set lower shotQuality manually 
 		// then it is to make all the shots come out the way we want (using manual curvature)
-		if (curvature > 0.8f && Random.value > 0.2f)
+		if (Mathf.Abs(curvature) > 0.8f && Random.value > 0.2f)
 		{
 			shotQuality = Mathf.Min(shotQuality,0.8f);
 		}
@@ -553,7 +553,9 @@ public class AIControllerNew : MonoBehaviour
 		middleReturnPos = new Vector3(centerPositionX, groundPositionY, halfCourtPositionZ);
 		netReturnPos = new Vector3(centerPositionX, groundPositionY, netPositionZ + 3f);
 		
-		RefreshAI();
+		// the configured level; RefreshAI's hardest one is the umpire's, for the bonus match
+		AIPlayer = (Player)(GameObject.Find("Player2")).GetComponent(typeof(Player));
+		SetAILevelVars();
 	}
 	
 	// ------------------------------------------------------

@@ -136,7 +136,7 @@ public class TopTen : MonoBehaviour
                         string playerTxt = cs[0];
 
                         // Score
-                        string pointTxt = cs[1];
+                        string pointTxt = cs.Length > 1 ? cs[1] : "";
 
                         // *** Player name ***
 

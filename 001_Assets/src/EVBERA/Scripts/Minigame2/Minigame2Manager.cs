@@ -155,7 +155,7 @@ public class Minigame2Manager : MonoBehaviour {
 		float pitch = Mathf.Lerp(minPitch, maxPitch, closestDistance / lerpFactor);
 		float vol = Mathf.Clamp01(closestDistance / lerpFactor) * 0.5f;
 		
-		SNDJump.volume = 1.0f + (0.5f - vol);
+		SNDJump.volume = 0.5f + (0.5f - vol);
 		
 		SNDJump.pitch = pitch;
 		SNDJump.Play();

@@ -88,6 +88,7 @@ public class Umpire : MonoBehaviour {
 				break;
 			case (int) states.P1Serve2:
 				servingPlayer = 1;
+				wasNetOnServe = false;
 				player.ChangeState(1, serveSide);
 				player2.ChangeState(2, serveSide);
 				
@@ -120,6 +121,7 @@ public class Umpire : MonoBehaviour {
 			
 			case (int) states.P2Serve2:
 				servingPlayer = 2;
+				wasNetOnServe = false;
 				player2.ChangeState(1, serveSide);
 				player.ChangeState(2, serveSide);
 				
@@ -267,6 +269,7 @@ public class Umpire : MonoBehaviour {
 			if(gameState == (int) states.P2Serve1 || gameState == (int) states.P2Serve2) {
 				if(currentPlayerHit == 1) {
 					if(hitNet) {
+						wasNetOnServe = true;
 						ChangeStateDelay(gameState);
 						SoundManager.PlaySound("umpirenet");
 					} else

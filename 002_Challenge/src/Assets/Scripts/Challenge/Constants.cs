@@ -211,7 +211,7 @@ namespace CalreVo {
 			__trackingurl = System.Web.HttpUtility.UrlDecode(__trackingurl);
 			if (__trackingurl.IndexOf("url=") != -1)
 			{
-				splitArr = __trackingurl.Split(new string[] { "url=" }, StringSplitOptions.RemoveEmptyEntries);
+				splitArr = __trackingurl.Split(new string[] { "url=" }, StringSplitOptions.None);
 				string[] splitArr2;
 				int count;
 				string tmp;
@@ -222,7 +222,8 @@ namespace CalreVo {
 				if (scoreTracking.IndexOf("&") != -1)
 				{
 					splitArr2 = scoreTracking.Split(new string[] { "&" }, StringSplitOptions.RemoveEmptyEntries);
-					for (count = 0; count < 2; count++)
+					__sendQuit = __sendGameover = __sendPlay = __sendLoad = true;
+					for (count = 0; count < 2 && count < splitArr2.Length; count++)
 					{
 						tmp = splitArr2[count];
 						if (tmp.IndexOf("method") != -1)
@@ -232,7 +233,7 @@ namespace CalreVo {
 						}
 						else {
 							tmpStrings = tmp.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
-							val = tmpStrings[1];
+							val = (tmpStrings.Length > 1 ? tmpStrings[1] : "").PadRight(4, '1');
 							__sendLoad = val[0] == '0' ? false : true;
 							__sendPlay = val[1] == '0' ? false : true;
 							__sendGameover = val[2] == '0' ? false : true;
@@ -252,7 +253,7 @@ namespace CalreVo {
 					if (scoreTracking.IndexOf("events") != -1)
 					{
 						tmpStrings = scoreTracking.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
-						val = tmpStrings[1];
+						val = (tmpStrings.Length > 1 ? tmpStrings[1] : "").PadRight(4, '1');
 						__sendLoad = val[0] == '0' ? false : true;
 						__sendPlay = val[1] == '0' ? false : true;
 						__sendGameover = val[2] == '0' ? false : true;
