@@ -16,7 +16,7 @@ public class Umpire : MonoBehaviour {
 	public static string serveSide;
 
 	private static BallScript ball;
-	private static UnityEngine.GameObject ballTarget;
+	private static GameObject ballTarget;
 	private static TennisCameraScript cameraScript;
 	private static int ballBounces = 0;
 	private static int celebratePointLength = 7;
@@ -32,20 +32,20 @@ public class Umpire : MonoBehaviour {
 	private static Manager managerScript;
 	private static float minXLimit = 0f;
 	private static float minZLimit = 0f;
-	private static UnityEngine.GameObject Message;
+	private static GameObject Message;
 	public static int nextState = (int) states.None;
-	private static UnityEngine.Vector3 netPosition;
+	private static Vector3 netPosition;
 	private static int pointLength = 0;
 	private static int prevBounceZone = 0;
 	private static int prevPlayerHit = 0;
-	private static UnityEngine.TextMesh P1IngameScore;
-	private static UnityEngine.GUITexture P1Score;
-	private static UnityEngine.TextMesh P2IngameScore;
-	private static UnityEngine.GUITexture P2Score;
+	private static TextMesh P1IngameScore;
+	private static GUITexture P1Score;
+	private static TextMesh P2IngameScore;
+	private static GUITexture P2Score;
 	private static Player player;
 	private static Player player2;
 	private static float rightSidelinePosition;
-	private static UnityEngine.GameObject Scores;
+	private static GameObject Scores;
 	private static int scoringPlayer;
 	public static int servingPlayer = 0;
 	private static float scoreSoundsDelay = 0;
@@ -56,7 +56,7 @@ public class Umpire : MonoBehaviour {
 	private enum players { None, Player1, Player2 };
 	private enum scoreIncrements { TenPoints = 10, FifteenPoints = 15 };
 	
-	private static bool BounceWithinLimits(UnityEngine.Vector3 ballPosition) {
+	private static bool BounceWithinLimits(Vector3 ballPosition) {
 		return ballPosition.x < maxXLimit && ballPosition.x > minXLimit && ballPosition.z < maxZLimit && ballPosition.z > minZLimit;
 	}
 	
@@ -76,11 +76,10 @@ public class Umpire : MonoBehaviour {
 				}
 				wasNetOnServe = false;
 				
-				player.ChangeState(1, serveSide);
-				player2.ChangeState(2, serveSide);
+				player.ChangeState((int) Player.states.Serving, serveSide);
+				player2.ChangeState((int) Player.states.Playing, serveSide);
 				
-				UnityEngine.Vector3 ballPos = new UnityEngine.Vector3(0f, 5f, 0f);
-				ball.MoveTo(player.gameObject.transform.position - ballPos);
+				ball.MoveTo(player.gameObject.transform.position - new Vector3(0f, 5f, 0f));
 				prevPlayerHit = 0;
 				ballBounces = 0;
 				ball.lastPlayerHit = 0;
@@ -89,11 +88,10 @@ public class Umpire : MonoBehaviour {
 			case (int) states.P1Serve2:
 				servingPlayer = 1;
 				wasNetOnServe = false;
-				player.ChangeState(1, serveSide);
-				player2.ChangeState(2, serveSide);
+				player.ChangeState((int) Player.states.Serving, serveSide);
+				player2.ChangeState((int) Player.states.Playing, serveSide);
 				
-				UnityEngine.Vector3 ballPos2 = new UnityEngine.Vector3(0f, 5f, 0f);
-				ball.MoveTo(player.gameObject.transform.position - ballPos2);
+				ball.MoveTo(player.gameObject.transform.position - new Vector3(0f, 5f, 0f));
 				prevPlayerHit = 0;
 				ballBounces = 0;
 				ball.lastPlayerHit = 0;
@@ -108,11 +106,10 @@ public class Umpire : MonoBehaviour {
 				}
 				wasNetOnServe = false;
 				
-				player2.ChangeState(1, serveSide);
-				player.ChangeState(2, serveSide);
+				player2.ChangeState((int) Player.states.Serving, serveSide);
+				player.ChangeState((int) Player.states.Playing, serveSide);
 				
-				UnityEngine.Vector3 ballPos3 = new UnityEngine.Vector3(0f, 5f, 0f);
-				ball.MoveTo(player2.gameObject.transform.position - ballPos3);
+				ball.MoveTo(player2.gameObject.transform.position - new Vector3(0f, 5f, 0f));
 				prevPlayerHit = 0;
 				ballBounces = 0;
 				ball.lastPlayerHit = 0;
@@ -122,11 +119,10 @@ public class Umpire : MonoBehaviour {
 			case (int) states.P2Serve2:
 				servingPlayer = 2;
 				wasNetOnServe = false;
-				player2.ChangeState(1, serveSide);
-				player.ChangeState(2, serveSide);
+				player2.ChangeState((int) Player.states.Serving, serveSide);
+				player.ChangeState((int) Player.states.Playing, serveSide);
 				
-				UnityEngine.Vector3 ballPos4 = new UnityEngine.Vector3(0f, 5f, 0f);
-				ball.MoveTo(player2.gameObject.transform.position - ballPos4);
+				ball.MoveTo(player2.gameObject.transform.position - new Vector3(0f, 5f, 0f));
 				prevPlayerHit = 0;
 				ballBounces = 0;
 				ball.lastPlayerHit = 0;
@@ -134,8 +130,8 @@ public class Umpire : MonoBehaviour {
 				break;
 				
 			case (int) states.Playing:
-				player2.ChangeState(2);
-				player.ChangeState(2);
+				player2.ChangeState((int) Player.states.Playing);
+				player.ChangeState((int) Player.states.Playing);
 				break;
 			
 			case (int) states.WinPoint:
@@ -148,7 +144,7 @@ public class Umpire : MonoBehaviour {
 					}
 					
 					if(scoringPlayer == 1) {
-						if(ball.wasSupershot || UnityEngine.Random.value > 0.3f) {
+						if(ball.wasSupershot || Random.value > 0.3f) {
 							SoundManager.PlaySound("guau");
 						}
 						
@@ -170,13 +166,13 @@ public class Umpire : MonoBehaviour {
 		if(changeStateDelay >= 0f) {
 			nextState = newState;
 			gameState = (int) states.Waiting;
-			player.ChangeState(3);
-			player2.ChangeState(3);
+			player.ChangeState((int) Player.states.Waiting);
+			player2.ChangeState((int) Player.states.Waiting);
 			
-			changeStateTime = UnityEngine.Time.time + changeStateDelay;
+			changeStateTime = Time.time + changeStateDelay;
 			changeStateDelay = 1.0f;
 			
-			UnityEngine.Vector3 ballTargetOut = ballTarget.transform.position;
+			Vector3 ballTargetOut = ballTarget.transform.position;
 			ballTargetOut.y = -10f;
 			ballTarget.transform.position = ballTargetOut;
 		}
@@ -184,43 +180,41 @@ public class Umpire : MonoBehaviour {
 	
 	private void DebugUpdate() {
 		// debug only
-		if(UnityEngine.Input.GetKeyDown("w")) {
+		if(Input.GetKeyDown("w")) {
 			player.playWinAnimation();
 			world.WinMatch(true, true);
 			matchEnded = true;
-			gameState = 0;
+			gameState = (int) states.None;
 		}
 		
-		if(UnityEngine.Input.GetKeyDown("l")) {
+		if(Input.GetKeyDown("l")) {
 			player.playLoseAnimation();
 			world.WinMatch(false, true);
 			matchEnded = true;
-			gameState = 0;
+			gameState = (int) states.None;
 		}
 	}
 	
 	private static void GetExternalReferences() {
-		ball = UnityEngine.GameObject.Find("Ball").GetComponent(typeof(BallScript)) as BallScript;
+		ball = GameObject.Find("Ball").GetComponent(typeof(BallScript)) as BallScript;
 		
-		player = UnityEngine.GameObject.Find("Player1").GetComponent(typeof(Player)) as Player;
-		player2 = UnityEngine.GameObject.Find("Player2").GetComponent(typeof(Player)) as Player;
+		player = GameObject.Find("Player1").GetComponent(typeof(Player)) as Player;
+		player2 = GameObject.Find("Player2").GetComponent(typeof(Player)) as Player;
 		
-		ballTarget = UnityEngine.GameObject.Find ("BallTarget");
-		world = UnityEngine.GameObject.Find("WorldController").GetComponent(typeof(World)) as World;
+		ballTarget = GameObject.Find ("BallTarget");
+		world = GameObject.Find("WorldController").GetComponent(typeof(World)) as World;
 		
-		netPosition = UnityEngine.GameObject.Find("NetPosition").transform.position;
+		netPosition = GameObject.Find("NetPosition").transform.position;
 		
-		UnityEngine.Vector3 leftPos = UnityEngine.GameObject.Find("SideLineLeft").transform.position;
-		leftSidelinePosition = leftPos.x;
+		leftSidelinePosition = GameObject.Find("SideLineLeft").transform.position.x;
 		
-		UnityEngine.Vector3 rightPos = UnityEngine.GameObject.Find("SideLineRight").transform.position;
-		rightSidelinePosition = rightPos.x;
+		rightSidelinePosition = GameObject.Find("SideLineRight").transform.position.x;
 		
-		managerScript = (Manager) UnityEngine.GameObject.Find("Manager").GetComponent("Manager");
-		cameraScript = UnityEngine.Camera.main.gameObject.GetComponent(typeof(TennisCameraScript)) as TennisCameraScript;
+		managerScript = (Manager) GameObject.Find("Manager").GetComponent("Manager");
+		cameraScript = Camera.main.gameObject.GetComponent(typeof(TennisCameraScript)) as TennisCameraScript;
 	}
 	
-	public static void HandleBallBounce(UnityEngine.Collision collisionInfo) {
+	public static void HandleBallBounce(Collision collisionInfo) {
 		switch(collisionInfo.gameObject.layer) {
 			case 8: // court bounce
 				HandleCourtBounce();
@@ -250,7 +244,7 @@ public class Umpire : MonoBehaviour {
 			}
 			
 			pointLength ++;
-			if(pointLength > 4 && UnityEngine.Random.value < 0.2f) {
+			if(pointLength > 4 && Random.value < 0.2f) {
 				SoundManager.PlaySound("tension");
 			}
 			
@@ -285,7 +279,7 @@ public class Umpire : MonoBehaviour {
 		if(gameState > (int) states.Playing)
 			return;
 		
-		UnityEngine.Vector3 ballPosition = ball.gameObject.transform.position;
+		Vector3 ballPosition = ball.gameObject.transform.position;
 		if(!BounceWithinLimits(ballPosition)) {
 			if(ballBounces == 0 && gameState <= (int) states.Playing) {
 				ballBounces = -1;
@@ -457,7 +451,7 @@ public class Umpire : MonoBehaviour {
 		scoringPlayer = currentBounceZone == 1 ? 2 : 1;
 		
 		int playerOnDefensive = currentBounceZone;
-		GameManager.AddScore(1, scoringPlayer);
+		GameManager.AddScore(GameManager.SCORE, scoringPlayer);
 		
 		SoundManager.PlaySound("applause");
 
@@ -522,8 +516,8 @@ public class Umpire : MonoBehaviour {
 		scoreSoundsDelay = 0f;
 		ChangeState((int) states.WinPoint);
 
-		player.ChangeState(3);
-		player2.ChangeState(3);
+		player.ChangeState((int) Player.states.Waiting);
+		player2.ChangeState((int) Player.states.Waiting);
 		
 	}
 	
@@ -535,8 +529,8 @@ public class Umpire : MonoBehaviour {
 	
 	public static void StartNewMatch() {
 		GetExternalReferences();
-		UnityEngine.GameObject.Find("AIController").SendMessage("RefreshAI");
-		UnityEngine.GameObject.Find("HumanInputController").SendMessage("RefreshAI");
+		GameObject.Find("AIController").SendMessage("RefreshAI");
+		GameObject.Find("HumanInputController").SendMessage("RefreshAI");
 		games[(int) players.Player1] = 0;
 		games[(int) players.Player2] = 0;
 		
@@ -574,9 +568,9 @@ public class Umpire : MonoBehaviour {
 			managerScript.servingPlayer(servingPlayer);
 			
 			if(gameState == (int) states.Waiting) {
-				if(UnityEngine.Time.time >= changeStateTime) {
+				if(Time.time >= changeStateTime) {
 					/* Set Vector near serve - hide  */
-					UnityEngine.Vector3 ballMoveTargetPos = new UnityEngine.Vector3(netPosition.x, 10000, netPosition.z); 
+					Vector3 ballMoveTargetPos = new Vector3(netPosition.x, 10000, netPosition.z); 
 					ball.MoveTo(ballMoveTargetPos);
 					cameraScript.FadeOutIn();
 					gameState = (int) states.Transition;
@@ -676,7 +670,7 @@ public class Umpire : MonoBehaviour {
 			
 			world.WinMatch(playerWonMatch, flawless);
 			matchEnded = true;
-			gameState = 0;
+			gameState = (int) states.None;
 		} 
 		
 		if(!matchEnded) {
