@@ -79,11 +79,11 @@ public class GameManager : MonoBehaviour
 					scoreTotals = new int[5];
 				}
 
-				scoreTotals[MATCH] = (wonMatch) ? (int) (currentCourt * 2000):0;
+				scoreTotals[MATCH] = (wonMatch) ? currentCourt * 2000:0;
 				scoreTotals[SCORE] = (int) (normalizedWonPoints * 5000);
 				scoreTotals[QUALITY] = (int) (normalizedShotQuality * 6000);
 				scoreTotals[SERVICE] = (int) (normalizedServeQuality * 4000);
-				scoreTotals[SUPERSHOT] = (int) (supershotCounter * 2000);
+				scoreTotals[SUPERSHOT] = supershotCounter * 2000;
 
 				matchTotal = 0; 
 				foreach(int t in scoreTotals)
@@ -95,9 +95,9 @@ public class GameManager : MonoBehaviour
 		public static void InitGame ()
 		{
 				print ("initgame " + Time.time);
-				currentCourt = (int) (1);
-				selectedPlayer = (int) (1);
-				opponentPlayer = (int) (1);
+				currentCourt = 1;
+				selectedPlayer = 1;
+				opponentPlayer = 1;
 				wonMatch = true;
 				matchTotal = 0;
 				tournamentTotal = 0;

@@ -25,23 +25,23 @@ public class HumanController : MonoBehaviour {
     private Vector3 DecideBallTarget() {
         Vector3 v = new Vector3();
         if (managerScript.tutorialGame) {
-            v.x = Random.Range((leftSidelinePosition + 2f), (rightSidelinePosition - 2f));
-            v.z = Random.Range((netPosition.z + 4f), (netPosition.z + 6f));
+            v.x = Random.Range(leftSidelinePosition + 2f, rightSidelinePosition - 2f);
+            v.z = Random.Range(netPosition.z + 4f, netPosition.z + 6f);
             return v;
         }
         v.y = netPosition.y;
         if (aiplayer != null) {
             if (aiplayer.position.x > netPosition.x) {
-                v.x = Random.Range((leftSidelinePosition + 2f), netPosition.x);
+                v.x = Random.Range(leftSidelinePosition + 2f, netPosition.x);
             }
             else {
-                v.x = Random.Range(netPosition.x, (rightSidelinePosition - 2f));
+                v.x = Random.Range(netPosition.x, rightSidelinePosition - 2f);
             }
         }
         else {
-            v.x = Random.Range(netPosition.x, (rightSidelinePosition - 2f));
+            v.x = Random.Range(netPosition.x, rightSidelinePosition - 2f);
         }
-        v.z = Random.Range((netPosition.z + 4f), (netPosition.z + 6f));
+        v.z = Random.Range(netPosition.z + 4f, netPosition.z + 6f);
         return v;
     }
 
@@ -78,14 +78,14 @@ public class HumanController : MonoBehaviour {
     private float GetShotAccuracy(Vector3 target) {
         if (Vector3.Distance(player.transform.position, ball.transform.position) <= 15f) {
             if (((target.x <= (rightSidelinePosition - 0.3f)) && (target.x >= (leftSidelinePosition + 0.3f))) && ((target.z <= (baselinePosition - 0.4f)) && (target.z >= (netPosition.z + 1.6f)))) {
-                float x1 = Mathf.Min(Mathf.Abs((float)(target.x - leftSidelinePosition)), Mathf.Abs((float)(rightSidelinePosition - target.x)));
-                float z1 = baselinePosition - target.z;
-                float n = Mathf.Min(x1, z1);
+                float distanceToSideline = Mathf.Min(Mathf.Abs(target.x - leftSidelinePosition), Mathf.Abs(rightSidelinePosition - target.x));
+                float distanceToBaseline = baselinePosition - target.z;
+                float distanceToLine = Mathf.Min(distanceToSideline, distanceToBaseline);
                 float maxDist = 6f;
-                if ((x1 < 0.4f) || (z1 < 0.4f)) {
+                if ((distanceToSideline < 0.4f) || (distanceToBaseline < 0.4f)) {
                     return -1f;
                 }
-                return Mathf.InverseLerp(maxDist, 0f, n);
+                return Mathf.InverseLerp(maxDist, 0f, distanceToLine);
             }
         }
         return -1f;
@@ -95,29 +95,29 @@ public class HumanController : MonoBehaviour {
         if (Input.GetMouseButtonUp(0) || Input.GetMouseButtonUp(1)) {
             Vector3 endOffset = halo.EndDrawHalo();
             Vector3 fx = halo.GetShootEffect();
-            if ((managerScript.tutorialGame && (tutorialManager != null))) {
+            if (managerScript.tutorialGame && (tutorialManager != null)) {
                 tutorialManager.ActionTaken("draw", endOffset);
             }
             if (Input.GetMouseButtonUp(1)) {
                 fx = Vector3.zero;
             }
-            if (((Mathf.Abs(fx.z) >= 0.6f) && managerScript.powerMaxOne)) {
+            if ((Mathf.Abs(fx.z) >= 0.6f) && managerScript.powerMaxOne) {
                 fx.z = -1f;
             }
             else {
                 fx.z = 0f;
             }
-            GameManager.AddScore(2, 0f);
+            GameManager.AddScore(GameManager.QUALITY, 0f);
             Vector3 targetReticle = ShotScript.CalculateShootTarget(endOffset.x, endOffset.z, player.gameObject.transform.position);
-            if ((endOffset.z < -1f)) {
+            if (endOffset.z < -1f) {
                 ball.SetBounce(0f);
             }
             else {
                 ball.SetBounce(1f);
             }
             float accuracy = GetShotAccuracy(targetReticle);
-            GameManager.AddScore(2, Mathf.Clamp01(accuracy));
-            if (((accuracy >= 0f) && (accuracy < 1f))) {
+            GameManager.AddScore(GameManager.QUALITY, Mathf.Clamp01(accuracy));
+            if ((accuracy >= 0f) && (accuracy < 1f)) {
                 managerScript.addPowerOne(accuracy);
             }
             player.SetDefaultShootTarget(targetReticle);
@@ -143,14 +143,13 @@ public class HumanController : MonoBehaviour {
                     player.SetDefaultShootTarget(targetReticle);
                 }
                 player.SetDefaultShootEffect(Vector3.zero);
-                if ((offset.z < -0.2f)) {
+                if (offset.z < -0.2f) {
                     ball.SetBounce(0f);
                 }
                 else {
                     ball.SetBounce(1f);
                 }
-                Vector3 markerPos = new Vector3();
-                markerPos = Vector3.Lerp(marker.transform.position, player.transform.position, (Time.deltaTime * 30f));
+                Vector3 markerPos = Vector3.Lerp(marker.transform.position, player.transform.position, Time.deltaTime * 30f);
                 marker.MoveTo(markerPos);
             }
             else {
@@ -185,22 +184,21 @@ public class HumanController : MonoBehaviour {
                 }
             }
             if (Input.GetMouseButton(0)) {
-                Vector3 markerPos = new Vector3();
-                markerPos = Vector3.Lerp(marker.transform.position, player.transform.position, (Time.deltaTime * 30f));
+                Vector3 markerPos = Vector3.Lerp(marker.transform.position, player.transform.position, Time.deltaTime * 30f);
                 marker.MoveTo(markerPos);
             }
-            if ((Input.GetMouseButton(0) && halo.drawingHalo)) {
+            if (Input.GetMouseButton(0) && halo.drawingHalo) {
                 Vector3 offset = halo.GetCurrentOffset();
-                if ((Mathf.Abs(offset.x) > (ShotScript.maxXOffset * 0.6f))) {
+                if (Mathf.Abs(offset.x) > (ShotScript.maxXOffset * 0.6f)) {
                     halo.ChangeToGoodShotColor();
                 }
-                if ((Mathf.Abs(offset.z) > (ShotScript.maxZOffset * 0.6f))) {
+                if (Mathf.Abs(offset.z) > (ShotScript.maxZOffset * 0.6f)) {
                     halo.ChangeToGoodShotColor();
                 }
-                if ((Mathf.Abs(offset.x) > (ShotScript.maxXOffset * 0.85f))) {
+                if (Mathf.Abs(offset.x) > (ShotScript.maxXOffset * 0.85f)) {
                     halo.ChangeToBadShotColor();
                 }
-                if ((Mathf.Abs(offset.z) > (ShotScript.maxZOffset * 0.85f))) {
+                if (Mathf.Abs(offset.z) > (ShotScript.maxZOffset * 0.85f)) {
                     halo.ChangeToBadShotColor();
                 }
                 if (offset.magnitude > 0.2f) {
@@ -209,7 +207,7 @@ public class HumanController : MonoBehaviour {
                     halo.ChangeColorWithAccuracy(accuracy);
                     Vector3 servePower = ShotScript.CalculateServeForceToTarget(ball.transform.position, targetReticle);
                     player.SetDefaultServe(servePower);
-                    if ((offset.z < -0.2f)) {
+                    if (offset.z < -0.2f) {
                         ball.SetBounce(0f);
                     }
                     else {
@@ -228,8 +226,8 @@ public class HumanController : MonoBehaviour {
                 player.ReleaseServe(servePower, fx);
                 player.CanMove(true);
                 float accuracy = GetServeAccuracy(targetReticle);
-                if (((accuracy > 0f) && (accuracy < 1f))) {
-                    GameManager.AddScore(3, accuracy);
+                if ((accuracy > 0f) && (accuracy < 1f)) {
+                    GameManager.AddScore(GameManager.SERVICE, accuracy);
                 }
             }
         }
@@ -245,27 +243,24 @@ public class HumanController : MonoBehaviour {
 
     private void Start() {
         mousePosition = Input.mousePosition;
-        GameObject go = GameObject.Find("Manager");
-        managerScript = (Manager)go.GetComponent("Manager");
+        managerScript = (Manager)GameObject.Find("Manager").GetComponent("Manager");
         halo = GameObject.Find("Halo").GetComponent(typeof(HaloScript2)) as HaloScript2;
         player = GameObject.Find("Player1").GetComponent(typeof(Player)) as Player;
         if (!managerScript.tutorialGame) {
             aiplayer = GameObject.Find("Player2").transform;
         }
         if (managerScript.tutorialGame) {
-            GameObject tu = GameObject.Find("TutorialManager");
-            if ((tu != null)) {
-                tutorialManager = (TutorialManager)tu.GetComponent("TutorialManager");
+            GameObject tutorialObj = GameObject.Find("TutorialManager");
+            if (tutorialObj != null) {
+                tutorialManager = (TutorialManager)tutorialObj.GetComponent("TutorialManager");
             }
         }
         ball = GameObject.Find("Ball").GetComponent(typeof(BallScript)) as BallScript;
         marker = GameObject.Find("Marker").GetComponent(typeof(MarkerScript)) as MarkerScript;
         netPosition = GameObject.Find("NetPosition").transform.position;
         baselinePosition = netPosition.z + 12f;
-        Vector3 leftSideCheck = GameObject.Find("SideLineLeft").transform.position;
-        leftSidelinePosition = leftSideCheck.x;
-        Vector3 rightSideCheck = GameObject.Find("SideLineRight").transform.position;
-        rightSidelinePosition = rightSideCheck.x;
+        leftSidelinePosition = GameObject.Find("SideLineLeft").transform.position.x;
+        rightSidelinePosition = GameObject.Find("SideLineRight").transform.position.x;
     }
 
     private void Update() {
@@ -285,13 +280,13 @@ public class HumanController : MonoBehaviour {
                 player.SetEffectActive(false);
             }
             switch (player.currentState) {
-                case 1:
+                case (int)Player.states.Serving:
                     handleServingInput();
                     break;
-                case 2:
+                case (int)Player.states.Playing:
                     handlePlayingInput();
                     break;
-                case 3:
+                case (int)Player.states.Waiting:
                     powerShot = false;
                     break;
             }
@@ -304,10 +299,10 @@ public class HumanController : MonoBehaviour {
         if (player.CanMove()) {
             marker.Move(MouseDeltaX, MouseDeltaY);
         }
-        if (player.currentState == 1) {
-            marker.SetNewBounds((player.serveMinXLimit - 1f), (player.serveMaxXLimit + 1f), player.serveZPos, player.serveZPos);
+        if (player.currentState == (int)Player.states.Serving) {
+            marker.SetNewBounds(player.serveMinXLimit - 1f, player.serveMaxXLimit + 1f, player.serveZPos, player.serveZPos);
         }
-        if (player.currentState == 2) {
+        if (player.currentState == (int)Player.states.Playing) {
             marker.SetNewBounds(player.minXLimit, player.maxXLimit, player.minZLimit, player.maxZLimit);
         }
     }

@@ -87,19 +87,19 @@ public class Invader : MonoBehaviour
 
     private void HandleDying()
     {
-        float num = animation["muere"].normalizedTime;
+        float deathAnimPerc = animation["muere"].normalizedTime;
         smokeEmitter.emit = true;
         scoreText.active = true;
         Vector3 position = scoreText.transform.position;
         position.y += Time.deltaTime * 1f;
         scoreText.transform.position = position;
-        if (num > 0.3f)
+        if (deathAnimPerc > 0.3f)
         {
             sparksEmitter.emit = false;
             smokeEmitter.emit = true;
         }
-        float num2 = Time.time - deathTime;
-        if (num2 > 0.8f)
+        float timeSinceDeath = Time.time - deathTime;
+        if (timeSinceDeath > 0.8f)
         {
             fadingOut = true;
         }
@@ -107,29 +107,26 @@ public class Invader : MonoBehaviour
         {
             Color color = renderer[0].material.color;
             color.a -= 1f * Time.deltaTime;
-            SkinnedMeshRenderer[] rendererArray1 = renderer;
-            for (int i = 0; i < rendererArray1.Length; i++)
+            foreach (SkinnedMeshRenderer part in renderer)
             {
-                SkinnedMeshRenderer renderer1 = rendererArray1[i];
-                renderer1.material.color = color;
+                part.material.color = color;
             }
             color = smokeEmitter.renderer.material.GetColor("_TintColor");
-            Color color2 = renderer[0].material.color;
-            color.a = color2.a;
+            color.a = renderer[0].material.color.a;
             smokeEmitter.renderer.material.SetColor("_TintColor", color);
         }
-        if ((renderer[0].material.color.a <= 0f) || (num2 > 2.5f))
+        if ((renderer[0].material.color.a <= 0f) || (timeSinceDeath > 2.5f))
         {
             Destroy(gameObject);
-            base.enabled = false;
+            enabled = false;
         }
     }
 
     private void HandleIdle()
     {
         animation["idle"].speed = animationSpeed;
-        int num = (int) Mathf.Floor(animation["idle"].normalizedTime);
-        if (num == maxIdleLoops)
+        int loopsPlayed = (int) Mathf.Floor(animation["idle"].normalizedTime);
+        if (loopsPlayed == maxIdleLoops)
         {
             if (nextState == states.MovingForward)
             {
@@ -146,14 +143,14 @@ public class Invader : MonoBehaviour
     private void HandleMove()
     {
         animation["salta"].speed = animationSpeed;
-        float num = animation["salta"].normalizedTime - Mathf.Max(0f, Mathf.Floor(animation["salta"].normalizedTime));
-        if ((num > startMoveAnimPerc) && (num < endMoveAnimPerc))
+        float jumpAnimPerc = animation["salta"].normalizedTime - Mathf.Max(0f, Mathf.Floor(animation["salta"].normalizedTime));
+        if ((jumpAnimPerc > startMoveAnimPerc) && (jumpAnimPerc < endMoveAnimPerc))
         {
             Vector3 position = transform.position;
             position.x += moveSpeed * Time.deltaTime;
             transform.position = position;
         }
-        if (num >= 0.95f)
+        if (jumpAnimPerc >= 0.95f)
         {
             ChangeStateTo(states.Idle);
         }
@@ -162,14 +159,14 @@ public class Invader : MonoBehaviour
     private void HandleMoveForward()
     {
         animation["salta"].speed = animationSpeed;
-        float num = animation["salta"].normalizedTime - Mathf.Max(0f, Mathf.Floor(animation["salta"].normalizedTime));
-        if ((num > startMoveAnimPerc) && (num < endMoveAnimPerc))
+        float jumpAnimPerc = animation["salta"].normalizedTime - Mathf.Max(0f, Mathf.Floor(animation["salta"].normalizedTime));
+        if ((jumpAnimPerc > startMoveAnimPerc) && (jumpAnimPerc < endMoveAnimPerc))
         {
             Vector3 position = transform.position;
             position.z -= forwardMoveSpeed * Time.deltaTime;
             transform.position = position;
         }
-        if (num >= 0.95f)
+        if (jumpAnimPerc >= 0.95f)
         {
             nextState = states.Moving;
             ChangeStateTo(states.Idle);

@@ -19,7 +19,7 @@ public class MainMenuEventHandler : MonoBehaviour
     private void ChallengesButtonPressed()
     {
         MenuSoundManager.PlayClick();
-        if (((Application.GetStreamProgressForLevel("Minigame1") == 1f) && (Application.GetStreamProgressForLevel("Minigame2") == 1f)))
+        if ((Application.GetStreamProgressForLevel("Minigame1") == 1f) && (Application.GetStreamProgressForLevel("Minigame2") == 1f))
         {
             StartWipeTransition(MainMenu, Challenges);
         }
@@ -31,7 +31,7 @@ public class MainMenuEventHandler : MonoBehaviour
         GameManager.selectedPlayer = (int) args[0];
         GameManager.playerName = (string) args[1];
         GameManager.opponentPlayer = GameManager.selectedPlayer != 1 ? 1 : 2;
-        GameManager.opponentPlayerName = (string) GameManager.playerNames[GameManager.opponentPlayer - 1];
+        GameManager.opponentPlayerName = GameManager.playerNames[GameManager.opponentPlayer - 1];
         args.Add(GameManager.opponentPlayer);
         args.Add(GameManager.opponentPlayerName);
         Versus.SendMessage("SetPlayer", args);
@@ -89,7 +89,7 @@ public class MainMenuEventHandler : MonoBehaviour
         Time.timeScale = 1f;
         MenuSoundManager.Init();
         SoundManager.EnableSounds();
-        Umpire.gameState = 0;
+        Umpire.gameState = (int) Umpire.states.None;
     }
 
     private void LoadMinigame1()
@@ -129,7 +129,7 @@ public class MainMenuEventHandler : MonoBehaviour
                 GameManager.opponentPlayer = GameManager.selectedPlayer != 3 ? 3 : 4;
             }
             ArrayList args = new ArrayList();
-            GameManager.opponentPlayerName = (string) GameManager.playerNames[GameManager.opponentPlayer - 1];
+            GameManager.opponentPlayerName = GameManager.playerNames[GameManager.opponentPlayer - 1];
             args.Add(GameManager.selectedPlayer);
             args.Add(GameManager.playerName);
             args.Add(GameManager.opponentPlayer);

@@ -247,7 +247,7 @@ public class Player : MonoBehaviour {
 				else onBallShoot(hitForce, shootEffect.x);
 				
 				if (shootEffect.z == -1) {
-					GameManager.AddScore(4, 0);
+					GameManager.AddScore(GameManager.SUPERSHOT, 0);
 				}
 				
 				// tutorial actions
