@@ -41,10 +41,10 @@ namespace CalreVo{
             return __score;
         }
         
-        public static void  SetScore(double num)
+        public static void  SetScore(double score)
         {
-            if (!Double.IsNaN(num)) {
-                __score = num;
+            if (!Double.IsNaN(score)) {
+                __score = score;
                 if (_scoreReversed) {
                     if (__score < __highscore || __highscore == 0)
                         __highscore = __score;
@@ -60,17 +60,17 @@ namespace CalreVo{
             return __highscore;
         }
         
-        public static void  SetScoreReversed(bool v) {
-            _scoreReversed = v;
+        public static void  SetScoreReversed(bool reversed) {
+            _scoreReversed = reversed;
         }
         
         public static double  GetLeaderboardId() {
     		return __leaderboardId;
     	}
 
-        public static void  SetLeaderboardId(double num) {
-            if (!Double.IsNaN (num)) {
-    			__leaderboardId = num;
+        public static void  SetLeaderboardId(double leaderboardId) {
+            if (!Double.IsNaN (leaderboardId)) {
+    			__leaderboardId = leaderboardId;
             }
     	}
 
@@ -78,7 +78,7 @@ namespace CalreVo{
         {
             double lastPlayTime = GetTimer();
             double timeAdjustement = lastPlayTime - __playStart;
-            __playTime += Math.Round((double)(timeAdjustement / 1000));
+            __playTime += Math.Round(timeAdjustement / 1000);
             Messenger.Quit(__playTime, redirect);
             __playTime = 0;
             __gameResets = 0;
@@ -110,7 +110,7 @@ namespace CalreVo{
         {
             double rn = GetTimer();	
             double timeAdjustement = rn - __playStart;
-            __playTime += Math.Round((double)(timeAdjustement / 1000));
+            __playTime += Math.Round(timeAdjustement / 1000);
             __playStart = rn;
             Messenger.SendAction ("over", true);
         }
@@ -119,7 +119,7 @@ namespace CalreVo{
         {
             double rn = GetTimer();	
             double timeAdjustement = rn - __playStart;
-            __playTime += Math.Round((double)(timeAdjustement / 1000));
+            __playTime += Math.Round(timeAdjustement / 1000);
             NewGame(__numPlayers);
         }
         
@@ -133,9 +133,7 @@ namespace CalreVo{
             
             int validGame = (__cheated ? 0 : 1);
             
-            string parameters = "";
-    
-            parameters = "gamename=" + Constants.GetUniqueId() + "&score=" + __highscore + "&pn=" + Constants.GetPlayerId() + "&sf=" + validGame;
+            string parameters = "gamename=" + Constants.GetUniqueId() + "&score=" + __highscore + "&pn=" + Constants.GetPlayerId() + "&sf=" + validGame;
             parameters = parameters + GetGameData() + "&ms=" + Constants.GetSystemSpeed() + "&mr=0&bd=0&pi=" + Constants.GetFlashVersion();
             parameters = parameters + "&ds=" + Constants.GetDownloadTime() + "&dt=" + date;
             parameters += "&ss=&sp=" + Constants.GetGameData();

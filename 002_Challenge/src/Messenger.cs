@@ -125,7 +125,6 @@ namespace CalreVo{
             }
             __timesExecuted++;
             
-            double playtime = __timesExecuted;
             double rn = GetTimer();
             string preMD5 = "keepalive" + Constants.GetIdString() + rn + __md5Key;
             string md5 = MD5Encription(preMD5);

@@ -6,30 +6,30 @@ namespace CalreVo {
 
 	public class Constants {
 		//	Kind of a stand-in for query string parameters given to game in other projects
-		private static Dictionary<string, string> __mainParameters = default(Dictionary<string, string>);
+		private static Dictionary<string, string> __mainParameters;
 		private static bool __initialized = false;
-		private static string __sessionId = default(string);
-		private static string __playerId = default(string);
-		private static string __uniqueId = default(string);
-		private static string __multiplayId = default(string);
-		private static string __swlist = default(string);
-		private static string __brandingPath = default(string);
-		private static string __copyright = default(string);
-		private static string __quiturl = default(string);
-		private static string __scoreurl = default(string);
-		private static string __multiplayurl = default(string);
-		private static string __trackingurl = default(string);
-		private static Dictionary<string, string> __trackingParams = default(Dictionary<string, string>);
-		private static string __flashVersion = default(string);
-		private static string __gameData = default(string);
-		private static string __gameVersion = default(string);
-		private static double __downloadTime = default(double);
-		private static double __systemSpeed = default(double);
-		private static bool __sendLoad = default(bool);
-		private static bool __sendPlay = default(bool);
-		private static bool __sendGameover = default(bool);
-		private static bool __sendQuit = default(bool);
-		private static string __sendMethod = default(string);
+		private static string __sessionId;
+		private static string __playerId;
+		private static string __uniqueId;
+		private static string __multiplayId;
+		private static string __swlist;
+		private static string __brandingPath;
+		private static string __copyright;
+		private static string __quiturl;
+		private static string __scoreurl;
+		private static string __multiplayurl;
+		private static string __trackingurl;
+		private static Dictionary<string, string> __trackingParams;
+		private static string __flashVersion;
+		private static string __gameData;
+		private static string __gameVersion;
+		private static double __downloadTime;
+		private static double __systemSpeed;
+		private static bool __sendLoad;
+		private static bool __sendPlay;
+		private static bool __sendGameover;
+		private static bool __sendQuit;
+		private static string __sendMethod;
 
 		public static string GetStingerPath() {
 			return __swlist;
@@ -153,7 +153,6 @@ namespace CalreVo {
 				__initialized = true;
 				gData = gData == null ? "" : gData;
 				gVersion = gVersion == null ? "" : gVersion;
-				dTime = dTime == 0 ? 0 : dTime;
 
 				__sessionId = !(__mainParameters.ContainsKey("session_id") && __mainParameters["session_id"].Length != 0) ? defaultParameters["session_id"] : __mainParameters["session_id"];
 				__playerId = !(__mainParameters.ContainsKey("sw3") && __mainParameters["sw3"].Length != 0) ? defaultParameters["sw3"] : __mainParameters["sw3"];
@@ -196,8 +195,7 @@ namespace CalreVo {
 		}
 
 		public static string GetJavaTracking(string action, double rn, string hash) {
-			string res = "";
-			res = "action=" + action + "&userid=" + __playerId + "&sid=" + __sessionId + "&gameid=" + __uniqueId + "&rn=" + rn + GetTrackingParams() + "&cr=" + hash;
+			string res = "action=" + action + "&userid=" + __playerId + "&sid=" + __sessionId + "&gameid=" + __uniqueId + "&rn=" + rn + GetTrackingParams() + "&cr=" + hash;
 			return res;
 		}
 
@@ -212,52 +210,52 @@ namespace CalreVo {
 			if (__trackingurl.IndexOf("url=") != -1)
 			{
 				splitArr = __trackingurl.Split(new string[] { "url=" }, StringSplitOptions.None);
-				string[] splitArr2;
+				string[] trackingSettings;
 				int count;
-				string tmp;
-				string[] tmpStrings;
+				string setting;
+				string[] keyValue;
 				string scoreTracking = splitArr[0];
 				__trackingurl = splitArr[1];
 				//	Pulling sendLoad, sendPlay, sendGameover, sendQuit and method
 				if (scoreTracking.IndexOf("&") != -1)
 				{
-					splitArr2 = scoreTracking.Split(new string[] { "&" }, StringSplitOptions.RemoveEmptyEntries);
+					trackingSettings = scoreTracking.Split(new string[] { "&" }, StringSplitOptions.RemoveEmptyEntries);
 					__sendQuit = __sendGameover = __sendPlay = __sendLoad = true;
-					for (count = 0; count < 2 && count < splitArr2.Length; count++)
+					for (count = 0; count < 2 && count < trackingSettings.Length; count++)
 					{
-						tmp = splitArr2[count];
-						if (tmp.IndexOf("method") != -1)
+						setting = trackingSettings[count];
+						if (setting.IndexOf("method") != -1)
 						{
-							tmpStrings = tmp.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
-							__sendMethod = tmpStrings[1].ToUpper();
+							keyValue = setting.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
+							__sendMethod = keyValue[1].ToUpper();
 						}
 						else {
-							tmpStrings = tmp.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
-							val = (tmpStrings.Length > 1 ? tmpStrings[1] : "").PadRight(4, '1');
-							__sendLoad = val[0] == '0' ? false : true;
-							__sendPlay = val[1] == '0' ? false : true;
-							__sendGameover = val[2] == '0' ? false : true;
-							__sendQuit = val[3] == '0' ? false : true;
+							keyValue = setting.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
+							val = (keyValue.Length > 1 ? keyValue[1] : "").PadRight(4, '1');
+							__sendLoad = val[0] != '0';
+							__sendPlay = val[1] != '0';
+							__sendGameover = val[2] != '0';
+							__sendQuit = val[3] != '0';
 						}
 					}
 				}
 				else {
 					if (scoreTracking.IndexOf("method") != -1)
 					{
-						tmpStrings = scoreTracking.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
-						__sendMethod = tmpStrings[1].ToUpper();
+						keyValue = scoreTracking.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
+						__sendMethod = keyValue[1].ToUpper();
 					}
 					else {
 						__sendMethod = "GET";
 					}
 					if (scoreTracking.IndexOf("events") != -1)
 					{
-						tmpStrings = scoreTracking.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
-						val = (tmpStrings.Length > 1 ? tmpStrings[1] : "").PadRight(4, '1');
-						__sendLoad = val[0] == '0' ? false : true;
-						__sendPlay = val[1] == '0' ? false : true;
-						__sendGameover = val[2] == '0' ? false : true;
-						__sendQuit = val[3] == '0' ? false : true;
+						keyValue = scoreTracking.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
+						val = (keyValue.Length > 1 ? keyValue[1] : "").PadRight(4, '1');
+						__sendLoad = val[0] != '0';
+						__sendPlay = val[1] != '0';
+						__sendGameover = val[2] != '0';
+						__sendQuit = val[3] != '0';
 					}
 					else {
 						__sendQuit = __sendGameover = __sendPlay = __sendLoad = true;
