@@ -62,7 +62,7 @@ namespace CalreVo{
                     case "GET":
                         double rn = GetTimer();
                         string preMD5 = action + Constants.GetIdString() + rn + __md5Key;
-                        string md5 = MD5Encription(preMD5);
+                        string md5 = MD5Hash(preMD5);
                         string parameters = "";
                         string leaderboardParam = "";
                         if (Game.GetLeaderboardId() != -1) {
@@ -95,7 +95,7 @@ namespace CalreVo{
                     case "GET":
                         double rn = GetTimer();
                         string preMD5 = "load" + Constants.GetIdString() + rn + __md5Key;
-                        string md5 = MD5Encription(preMD5);
+                        string md5 = MD5Hash(preMD5);
                         string parameters = "";
                         string leaderboardParam = "";
     					if (Game.GetLeaderboardId() != -1) {
@@ -127,7 +127,7 @@ namespace CalreVo{
             
             double rn = GetTimer();
             string preMD5 = "keepalive" + Constants.GetIdString() + rn + __md5Key;
-            string md5 = MD5Encription(preMD5);
+            string md5 = MD5Hash(preMD5);
             string parameters = "";
             string leaderboardParam = "";
     		if (Game.GetLeaderboardId() != -1) {
@@ -157,7 +157,7 @@ namespace CalreVo{
                     case "GET":
                         double rn = GetTimer();
                         string preMD5 =  "quit" + Constants.GetIdString() + rn + __md5Key;
-                        string md5 = MD5Encription(preMD5);
+                        string md5 = MD5Hash(preMD5);
                         string parameters = "";
                         string leaderboardParam = "";
     					if (Game.GetLeaderboardId() != -1) {
@@ -186,7 +186,7 @@ namespace CalreVo{
         internal static void SubmitScore(string preMD5)
         {
             string url = HttpUtility.UrlDecode(Constants.GetScoreUrl());
-            string md5 = MD5Encription(preMD5 + __blowfishKey);
+            string md5 = MD5Hash(preMD5 + __blowfishKey);
             String encryptedResult = new Blowfish(__blowfishKey).Encode(preMD5 + "&cr=" + md5);
             string concat = (url.IndexOf("?") != -1 ? "&" : "?");
             Quit();
@@ -195,7 +195,7 @@ namespace CalreVo{
         private static double GetTimer(){
             return (DateTime.Now - __startTime).TotalMilliseconds;
         }
-        private static string MD5Encription(string preMD5) 
+        private static string MD5Hash(string preMD5) 
     	{
             string result = "";
             byte[] hash = new MD5CryptoServiceProvider().ComputeHash(Encoding.UTF8.GetBytes(preMD5));

@@ -43,15 +43,15 @@ public class HaloScript2 : MonoBehaviour
 				float zCurv = 0;
 
 				float zoffset = 0.5f;
-				float zmaxOffset1 = 3;
+				float zmaxOffset = 3;
 		
 				if ((deltaz > zoffset) && (deltax < 2)) {
-						zmaxOffset1 = Mathf.Abs (zmax - initPosition.z);
-						if (zmaxOffset1 < 1.5f)
+						zmaxOffset = Mathf.Abs (zmax - initPosition.z);
+						if (zmaxOffset < 1.5f)
 							zCurv = 0;
 						else {
 							endPosition.z = zmax;
-							zCurv = Mathf.InverseLerp (zoffset, zmaxOffset1, deltaz);
+							zCurv = Mathf.InverseLerp (zoffset, zmaxOffset, deltaz);
 						}
 				} 
 
@@ -194,7 +194,7 @@ public class HaloScript2 : MonoBehaviour
 				ArrayList layerList = new ArrayList ();
 				layerList.Add (layer);
 		
-				int mask = (int)Layers.CreateInclusiveMask (layerList);
+				int mask = Layers.CreateInclusiveMask (layerList);
 		
 				if (Physics.Raycast (newMarkerRay, out markerHit, Mathf.Infinity, mask)) {
 		
@@ -221,7 +221,7 @@ public class HaloScript2 : MonoBehaviour
 				ArrayList layerList = new ArrayList ();
 				layerList.Add (layer);
 		
-				int mask = (int)Layers.CreateInclusiveMask (layerList);
+				int mask = Layers.CreateInclusiveMask (layerList);
 		
 				if (Physics.Raycast (newMarkerRay, out markerHit, Mathf.Infinity, mask)) {
 						return markerHit.point;

@@ -58,10 +58,10 @@ public class FullScreenHandler : MonoBehaviour {
 			}
 		}
 		
-		GameObject manaObj = GameObject.Find("Manager");
-		if((bool) manaObj){
+		GameObject managerObj = GameObject.Find("Manager");
+		if(managerObj){
 			playableLevel = true;
-			manager = manaObj.GetComponent(typeof(Manager)) as Manager;
+			manager = managerObj.GetComponent(typeof(Manager)) as Manager;
 		}else{
 			playableLevel = false;
 		}

@@ -12,9 +12,9 @@ public class InputString : MonoBehaviour
     void Update ()
     {
         guiText.text = guiText.text.TrimEnd (new char[] {'|'});
-        foreach (char i in Input.inputString)
+        foreach (char typed in Input.inputString)
         {
-            switch (i)
+            switch (typed)
             {
                 case '\b':
                     if (guiText.text.Length != 0)
@@ -33,7 +33,7 @@ public class InputString : MonoBehaviour
                 default:
                     if (count < 10)
                     {
-						char c = char.ToLower(i);
+						char c = char.ToLower(typed);
 						if(System.Array.IndexOf(characters,c) > -1)
 						{
 							if(guiText.text.Length == 0)

@@ -4,7 +4,7 @@ public class RaquetEffect : MonoBehaviour
 {
 	public Texture[] materialsCollection;
 				//local
-	private float i;
+	private float frame;
 				//Components
 	private Renderer materialEffect;
 				//Status
@@ -43,12 +43,12 @@ public class RaquetEffect : MonoBehaviour
 
 	private void UpdateEffect ()
 	{
-		i += Time.deltaTime * animSpeed;
-		if (i >= materialsCollection.Length) {
-			i = 0;
+		frame += Time.deltaTime * animSpeed;
+		if (frame >= materialsCollection.Length) {
+			frame = 0;
 		}
 		if (materialEffect) {
-			materialEffect.material.mainTexture = materialsCollection [(int)i];
+			materialEffect.material.mainTexture = materialsCollection [(int)frame];
 		}
 	}
 }

@@ -352,10 +352,8 @@ public class ShotScript : MonoBehaviour {
 					maxZ = 11.8f;					//no lob
 			}
 			
-			float temp1 = maxZ;
-			float temp2 = decrease;
-			temp1 =( netPosition.z - maxZ); //for lob shot: b/q el ultimo navi x lob es a lo mas 12, en vez de los 15 originales
-			temp2 = (netPosition.z - decrease);
+			float minMaxZ =( netPosition.z - maxZ); //for lob shot: b/q el ultimo navi x lob es a lo mas 12, en vez de los 15 originales
+			float minMinZ = (netPosition.z - decrease);
 			
 			
 			float maxLeft;
@@ -394,7 +392,7 @@ public class ShotScript : MonoBehaviour {
 			Vector3 result = new Vector3();
 			result.x = Mathf.Lerp(maxLeft, maxRight, xForcePercent);
 			result.y = groundPosition;
-			result.z = Mathf.Lerp(temp1, temp2, zForcePercent);
+			result.z = Mathf.Lerp(minMaxZ, minMinZ, zForcePercent);
 	
 			return result;
 		}

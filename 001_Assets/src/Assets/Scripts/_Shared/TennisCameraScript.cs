@@ -132,15 +132,14 @@ public class TennisCameraScript : MonoBehaviour
 
     void HandleZoomingCamera() {
         if (targetPlayer != null) {
-            Vector3 toppos = new Vector3();
+            Vector3 toppos;
 
             // Always look at the player, but below it a little
-            Vector3 ball = targetPlayer.position;
-            ball.y -= playerYOffset;
+            Vector3 lookAtTarget = targetPlayer.position;
+            lookAtTarget.y -= playerYOffset;
 
-            currentLookAt = Vector3.Lerp(currentLookAt, ball, Time.deltaTime * zoomSpeed * 3);
+            currentLookAt = Vector3.Lerp(currentLookAt, lookAtTarget, Time.deltaTime * zoomSpeed * 3);
 
-            toppos = Vector3.zero;
             toppos = targetPlayer.position - Vector3.forward * zoomedDistance;
             toppos.y = targetPlayer.position.y + zoomedHeight;
 

@@ -46,10 +46,10 @@ public class TopTen : MonoBehaviour
             XTea enc = new XTea();
 
             // Light encryption to the server. Just slightly better than plaintext
-            string splitName = WWW.EscapeURL(enc.EncryptString(name, CryptographicKey));
-            string splitScore = WWW.EscapeURL(enc.EncryptString(score.ToString(), CryptographicKey));
+            string encryptedName = WWW.EscapeURL(enc.EncryptString(name, CryptographicKey));
+            string encryptedScore = WWW.EscapeURL(enc.EncryptString(score.ToString(), CryptographicKey));
 
-            string url = PostScoreURL + "?a=" + splitName + "&b=" + splitScore;
+            string url = PostScoreURL + "?a=" + encryptedName + "&b=" + encryptedScore;
             WWW post = new WWW(url);
 
             if (post.error != null) {
@@ -128,15 +128,15 @@ public class TopTen : MonoBehaviour
                     for (int i = 0; i < splits.Length; i++) {
                         print(splits[i]);
 
-                        string c = "player" + (i + 1).ToString();
+                        string rowName = "player" + (i + 1).ToString();
 
-                        string[] cs = splits[i].Split(';');
+                        string[] fields = splits[i].Split(';');
 
                         // Player Name
-                        string playerTxt = cs[0];
+                        string playerTxt = fields[0];
 
                         // Score
-                        string pointTxt = cs.Length > 1 ? cs[1] : "";
+                        string pointTxt = fields.Length > 1 ? fields[1] : "";
 
                         // *** Player name ***
 
@@ -150,7 +150,7 @@ public class TopTen : MonoBehaviour
                         Vector3 newPosPlayer = new Vector3(xOffsetPlayer, yOffset - (spacing * i), 10);
                         players[i].transform.position = newPosPlayer;
 
-                        players[i].name = "name_" + c;
+                        players[i].name = "name_" + rowName;
                         players[i].guiText.text = playerTxt;
 
 
@@ -168,7 +168,7 @@ public class TopTen : MonoBehaviour
                         Vector3 newPosScore = new Vector3(xOffsetScore, yOffset - (spacing * i), 10);
                         scores[i].transform.position = newPosScore;
 
-                        scores[i].name = "score_" + c;
+                        scores[i].name = "score_" + rowName;
                         scores[i].guiText.text = pointTxt;
 
                         players[i].active = false;

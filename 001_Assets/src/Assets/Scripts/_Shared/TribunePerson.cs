@@ -4,7 +4,7 @@ public class TribunePerson : MonoBehaviour
 {
 
     private bool Celebrating;
-	private int i;
+	private int frame;
 	private Renderer materialPerson;
 	private float TimeDelayed;
 	public Texture[] materials;
@@ -20,22 +20,22 @@ public class TribunePerson : MonoBehaviour
 		TimeDelayed = Time.time + timeCelebrating;
 		
 		// Random start
-		i = UnityEngine.Random.Range(0,40);
+		frame = Random.Range(0,40);
 	}
 	
 	// Update is called once per frame
 	void Update() {
         if (Time.timeScale > 0.0f && Celebrating) {
             if (Time.time > TimeDelayed) {
-                i = 0;
+                frame = 0;
 
-                materialPerson.material.mainTexture = materials[i];
+                materialPerson.material.mainTexture = materials[frame];
 
                 Celebrating = false;
             }
             else {
-                if (i >= 40) { // reset to 0 if end
-                    i = 0;
+                if (frame >= 40) { // reset to 0 if end
+                    frame = 0;
                     UpdatePerson();
                 }
                 else { // Continue through cycle
@@ -46,13 +46,13 @@ public class TribunePerson : MonoBehaviour
 	}
 	
 	void UpdatePerson() {
-		i++;
+		frame++;
 		
-		if (i < 20) {
-			materialPerson.material.mainTexture = materials[i/5];	
+		if (frame < 20) {
+			materialPerson.material.mainTexture = materials[frame/5];	
 		}
 		else {
-			materialPerson.material.mainTexture = materials[4 - (i/10)];
+			materialPerson.material.mainTexture = materials[4 - (frame/10)];
 		}
 	}
 }

@@ -53,8 +53,8 @@ public class Minigame2Manager : MonoBehaviour {
 	}
 	
 	public int HandleInvaderDeath (float collisionMagnitude) {
-		float targetAnimSpeed = Mathf.Lerp(originalAnimSpeed, maxAnimSpeed, 1.0f - ((float)((float)invaders.Count-1) / invaderAmount));
-		float targetMoveSpeed = Mathf.Lerp(originalMoveSpeed, maxMoveSpeed, 1.0f - ((float)((float)invaders.Count-1) / invaderAmount));
+		float targetAnimSpeed = Mathf.Lerp(originalAnimSpeed, maxAnimSpeed, 1.0f - ((invaders.Count-1) / invaderAmount));
+		float targetMoveSpeed = Mathf.Lerp(originalMoveSpeed, maxMoveSpeed, 1.0f - ((invaders.Count-1) / invaderAmount));
 		foreach(Invader currentInvader in invaders){
 			currentInvader.ChangeSpeed(targetAnimSpeed, targetMoveSpeed);
 		}
@@ -178,7 +178,7 @@ public class Minigame2Manager : MonoBehaviour {
 	IEnumerator SpawnInvaders () {
 		yield return new WaitForSeconds(0.1f);
 		int invadersPerRow = Mathf.Clamp((int)invaderAmount, 0, maxInvadersPerRow);
-		int rows = Mathf.CeilToInt(invaderAmount / (float) invadersPerRow);
+		int rows = Mathf.CeilToInt(invaderAmount / invadersPerRow);
 		int currentCount = 0;
 		for (int row = 0; row < rows; row++)
 		{
