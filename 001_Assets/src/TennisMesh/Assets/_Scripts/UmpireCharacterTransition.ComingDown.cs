@@ -4,7 +4,7 @@ public partial class UmpireCharacterTransition : MonoBehaviour {
 	// when the umpire is down from his chair he runs to the far serve position
 	private void HandleComingDown() {
 		if(!player.animation.IsPlaying("baja")) {
-			umpirePlayerScript.ChangeState(2);
+			umpirePlayerScript.ChangeState((int) Player.states.Playing);
 			umpirePlayerScript.minZLimit = -30f;
 			umpirePlayerScript.maxZLimit = 30f;
 			umpirePlayerScript.minXLimit = -30f;

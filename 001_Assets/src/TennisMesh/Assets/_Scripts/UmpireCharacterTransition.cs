@@ -49,7 +49,7 @@ public partial class UmpireCharacterTransition : MonoBehaviour {
 	// this is called when the camera starts zooming
 	private void StartTransitionAnimation() {
 		player1.playingWin = false;
-		player1.ChangeState(3);
+		player1.ChangeState((int) Player.states.Waiting);
 	
 		Destroy(GameObject.Find("Player2"));
 		gameObject.name = "Player2";
